@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CreatedObject : MonoBehaviour {
+
+	public GameObject originPrefab;
+
+}

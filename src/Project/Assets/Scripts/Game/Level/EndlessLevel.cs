@@ -1,0 +1,359 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class EndlessLevel : Level
+{
+	public LevelTheme[] possibleThemes;
+	public LevelSpawnGroup[] spawnGroupsTheme0;
+
+	public LevelSpawnGroup[] spawnGroupsTheme1;
+
+	public LevelSpawnGroup[] spawnGroupsTheme2;
+
+	public LevelSpawnGroup[] spawnGroupsTheme3;
+
+	public LevelSpawnGroup[] spawnGroupsTheme4;
+
+	public LevelTheme bonusTheme;
+
+	public LevelSpawnGroup[] spawnGroupsBonusTheme;
+
+	public Sprite[] bonusHeroSprites;
+
+	public int requiredGearCountForUpgrade = 4;
+
+	public int roomCountBeforeBonusTheme = 10;
+
+	public int enemyPowerChangeEachRoom = 6;
+
+	public int gearPowerChangeEachRoom = 1;
+
+	public bool powerBasedOnRoomCount = true;
+
+	public float powerChangeRamp = 1.25f;
+
+	protected Hashtable roomsMap;
+
+	protected Hashtable visitedMap;
+
+	protected int roomCreatedCount;
+
+	protected Sprite regularHeroSprite;
+
+	public override void Awake()
+	{
+		roomCreatedCount = 0;
+		width = 0;
+		height = 0;
+		roomsMap = new Hashtable();
+		visitedMap = new Hashtable();
+		base.Awake();
+		if (Game.GetInstance().GetPlayerFighter().IsMale())
+		{
+			regularHeroSprite = Game.GetInstance().GetPlayerFighter().maleSprite;
+		}
+		else
+		{
+			regularHeroSprite = Game.GetInstance().GetPlayerFighter().femaleSprite;
+		}
+	}
+
+	public override void ReloadLevel()
+	{
+		RandomizeTheme();
+		DestroyRooms();
+		CreateRooms();
+		PlayRoomMusic(GetStartingRoomPos());
+		highScoreAtStart = SaveSystem.GetScoreAtLevel(World.GetInstance().GetCurrentLevelIndex());
+	}
+
+	public override void TransitionToRoom(int x, int y)
+	{
+		Room room = GetRoom(x, y);
+		if (room == null)
+		{
+			room = CreateLinkedRoom(x, y);
+		}
+		TransitionToRoom(room);
+	}
+
+	public override void TransitionToRoom(Room r, Exit sourceExit)
+	{
+		DestroyRoomsExceptConnecting(r);
+		SetSpawnOrientationForRoom(r);
+		base.TransitionToRoom(r, sourceExit);
+	}
+
+	public override void SetUpExitsForTransition(Room targetRoom, Vector2 enteredExitPos)
+	{
+		targetRoom.SetEnteredExitPosition(enteredExitPos);
+		int x = targetRoom.GetX();
+		int y = targetRoom.GetY();
+		(targetRoom as EndlessRoom).SetClosedExits(HasVisitedRoom(x, y + 1), HasVisitedRoom(x, y - 1), HasVisitedRoom(x + 1, y), HasVisitedRoom(x - 1, y));
+	}
+
+	protected virtual Room CreateLinkedRoom(int x, int y)
+	{
+		Room room = GetRoom(x, y);
+		if (room == null)
+		{
+			RandomizeTheme();
+			room = CreateRoom(GetRoomPrefab(x, y), x, y);
+			SetRoom(room, x, y);
+			roomCreatedCount++;
+		}
+		LinkRoom(room);
+		room.CreateWallsAndDoors(this);
+		room.LinkExits();
+		return room;
+	}
+
+	protected override void CreateRooms()
+	{
+		rooms = new Room[0];
+		CreateLinkedRoom(0, 0);
+	}
+
+	protected override void CreateRoomParts()
+	{
+	}
+
+	protected override void LinkRooms()
+	{
+	}
+
+	protected override void LinkRoom(Room r)
+	{
+		Room room = GetRoom(r.GetX(), r.GetY() + 1);
+		Room room2 = GetRoom(r.GetX(), r.GetY() - 1);
+		Room room3 = GetRoom(r.GetX() + 1, r.GetY());
+		Room room4 = GetRoom(r.GetX() - 1, r.GetY());
+		r.north = room;
+		r.south = room2;
+		r.east = room3;
+		r.west = room4;
+		if (room != null)
+		{
+			room.south = r;
+		}
+		if (room2 != null)
+		{
+			room2.north = r;
+		}
+		if (room3 != null)
+		{
+			room3.west = r;
+		}
+		if (room4 != null)
+		{
+			room4.east = r;
+		}
+	}
+
+	protected override void DestroyRooms()
+	{
+		if (roomsMap == null)
+		{
+			return;
+		}
+		foreach (string key in roomsMap.Keys)
+		{
+			UnityEngine.Object.Destroy((roomsMap[key] as Room).gameObject);
+		}
+		roomsMap.Clear();
+	}
+
+	protected override void SetupRoom(Room r, int x, int y, Vector2 valueRangeScale, bool isStartRoom)
+	{
+		r.Setup(this, x, y, 0f, 1f, isStartRoom ? 1f : 0f);
+		if (Game.GetInstance().PlayerIsAlive())
+		{
+			EndlessRoom endlessRoom = r as EndlessRoom;
+			int num = -1;
+			int num2 = -1;
+			ArrayList fighterGearList = Game.GetInstance().GetPlayerFighter().GetFighterGearList();
+			for (int i = 0; i < fighterGearList.Count; i++)
+			{
+				FighterGear fighterGear = fighterGearList[i] as FighterGear;
+				if (num < 0 || fighterGear.GetPower() > num)
+				{
+					num = fighterGear.GetPower();
+				}
+				if (num2 < 0 || fighterGear.GetPower() < num2)
+				{
+					num2 = fighterGear.GetPower();
+				}
+			}
+			int num3 = num2;
+			if (num2 == num && fighterGearList.Count >= requiredGearCountForUpgrade)
+			{
+				num3 = num + 1;
+			}
+			if (powerBasedOnRoomCount)
+			{
+				endlessRoom.SetPowerBonuses((int)GetPowerChangeForRoom(roomCreatedCount - 1), num3);
+			}
+			else
+			{
+				endlessRoom.SetPowerBonuses(Game.GetInstance().GetPlayerFighter().GetNormalizedWarriorPower(), num3);
+			}
+		}
+	}
+
+	protected override void SetRoom(Room r, int x, int y)
+	{
+		string roomKey = GetRoomKey(x, y);
+		roomsMap[roomKey] = r;
+		visitedMap[roomKey] = true;
+	}
+
+	public override Room GetRoom(int x, int y)
+	{
+		return GetRoom(GetRoomKey(x, y));
+	}
+
+	protected virtual Room GetRoom(string key)
+	{
+		return roomsMap[key] as Room;
+	}
+
+	protected string GetRoomKey(int x, int y)
+	{
+		return x + "," + y;
+	}
+
+	protected override GameObject GetRoomPrefab(int x, int y)
+	{
+		return roomPrefabs[0];
+	}
+
+	protected bool HasVisitedRoom(int x, int y)
+	{
+		return visitedMap[GetRoomKey(x, y)] != null;
+	}
+
+	protected void DestroyRoomsExceptConnecting(Room room)
+	{
+		ArrayList arrayList = new ArrayList();
+		foreach (string key in roomsMap.Keys)
+		{
+			Room room2 = roomsMap[key] as Room;
+			int num = Mathf.Abs(room.GetX() - room2.GetX()) + Mathf.Abs(room.GetY() - room2.GetY());
+			if (num > 1)
+			{
+				UnityEngine.Object.Destroy(room2.gameObject);
+				arrayList.Add(key);
+			}
+		}
+		for (int i = 0; i < arrayList.Count; i++)
+		{
+			roomsMap.Remove((string)arrayList[i]);
+		}
+	}
+
+	protected override void InitializeSpawnGroups(bool isWaypoint)
+	{
+		for (int i = 0; i < spawnGroups.Length; i++)
+		{
+			LevelSpawnGroup levelSpawnGroup = spawnGroups[i];
+			if (levelSpawnGroup.GetGroupId().Equals("enemies"))
+			{
+				float num = GetPowerChangeForRoom(roomCreatedCount + 1) - GetPowerChangeForRoom(roomCreatedCount);
+				levelSpawnGroup.maxSortValue = levelSpawnGroup.minSortValue + num;
+			}
+			else if (levelSpawnGroup.GetGroupId().Equals("gear"))
+			{
+				int num2 = 1;
+				int num3 = 0;
+				if (Game.GetInstance().PlayerIsAlive())
+				{
+					ArrayList fighterGearList = Game.GetInstance().GetPlayerFighter().GetFighterGearList();
+					num3 = fighterGearList.Count;
+					int num4 = ((fighterGearList.Count <= 0) ? 1 : 99999);
+					for (int j = 0; j < fighterGearList.Count; j++)
+					{
+						FighterGear fighterGear = fighterGearList[j] as FighterGear;
+						num4 = Mathf.Min(num4, fighterGear.GetPower());
+					}
+					num2 = num4;
+				}
+				if (num3 >= 3)
+				{
+					num2 += gearPowerChangeEachRoom;
+				}
+				levelSpawnGroup.minSortValue = num2;
+				levelSpawnGroup.maxSortValue = num2;
+			}
+		}
+		base.InitializeSpawnGroups(isWaypoint);
+	}
+
+	protected void RandomizeTheme()
+	{
+		if (roomCreatedCount > 0 && roomCreatedCount % roomCountBeforeBonusTheme == 0)
+		{
+			theme = bonusTheme;
+			spawnGroups = spawnGroupsBonusTheme;
+			(Game.GetInstance().GetPlayer().GetComponent<Renderer>() as SpriteRenderer).sprite = bonusHeroSprites[UnityEngine.Random.Range(0, bonusHeroSprites.Length)];
+		}
+		else
+		{
+			int num = UnityEngine.Random.Range(0, possibleThemes.Length);
+			theme = possibleThemes[num];
+			if (num == 0)
+			{
+				spawnGroups = spawnGroupsTheme0;
+			}
+			else if (num == 1)
+			{
+				spawnGroups = spawnGroupsTheme1;
+			}
+			else if (num == 2)
+			{
+				spawnGroups = spawnGroupsTheme2;
+			}
+			else if (num == 3)
+			{
+				spawnGroups = spawnGroupsTheme3;
+			}
+			else if (num == 4)
+			{
+				spawnGroups = spawnGroupsTheme4;
+			}
+			(Game.GetInstance().GetPlayer().GetComponent<Renderer>() as SpriteRenderer).sprite = regularHeroSprite;
+		}
+		PopulateSpawnGroupsByKey();
+		InitializeSpawnGroups(false);
+		if ((roomCreatedCount > 0 && roomCreatedCount % roomCountBeforeBonusTheme == 0) || (roomCreatedCount - 1 > 0 && (roomCreatedCount - 1) % roomCountBeforeBonusTheme == 0))
+		{
+			ArrayList fighterGearList = Game.GetInstance().GetPlayerFighter().GetFighterGearList();
+			for (int i = 0; i < fighterGearList.Count; i++)
+			{
+				FighterGear fighterGear = fighterGearList[i] as FighterGear;
+				(fighterGear.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer).sprite = null;
+			}
+		}
+	}
+
+	protected void SetSpawnOrientationForRoom(Room r)
+	{
+		if (currentRoom == null)
+		{
+			r.SetSpawnOrientation(Room.WallDirection.North);
+			return;
+		}
+		int deltaX = r.GetX() - currentRoom.GetX();
+		int deltaY = r.GetY() - currentRoom.GetY();
+		r.SetSpawnOrientation(r.GetWallDirectionFromDelta(deltaX, deltaY));
+	}
+
+	protected float GetPowerChangeForRoom(int roomNumber)
+	{
+		if (powerBasedOnRoomCount)
+		{
+			return (float)enemyPowerChangeEachRoom * Mathf.Pow(roomNumber, powerChangeRamp);
+		}
+		return enemyPowerChangeEachRoom;
+	}
+}
