@@ -245,10 +245,24 @@ namespace UnityEngine
 			map[source] = g;
 			map[source.transform] = g.transform;
 			foreach (Component c in source.components)
-				if (!(c is Transform) && !c.destroyed) map[c] = g.Add((Component)Activator.CreateInstance(c.GetType()));
+				if (!(c is Transform) && !c.destroyed) map[c] = g.Add(Engine.Create(c.GetType()));
 			foreach (Transform child in source.transform.children)
 				CloneTree(child.gameObject, map).transform.SetParentKeepingLocal(g.transform);
 			return g;
+		}
+
+		// A new component as Unity makes one: its serialized arrays and strings are empty, not null.
+		internal static Component Create(Type type)
+		{
+			Component c = (Component)Activator.CreateInstance(type);
+			if (type.Assembly == typeof(Object).Assembly) return c;
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (f.GetValue(c) != null) continue;
+				if (f.FieldType == typeof(string)) f.SetValue(c, string.Empty);
+				else if (f.FieldType.IsArray && IsSerializable(f.FieldType)) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			}
+			return c;
 		}
 
 		// Unity copies a script's public fields; the engine's own components keep all their state.

@@ -32,11 +32,10 @@ namespace UnityEngine
 
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
 
+		// Collections find an object by identity; a destroyed one also equals null.
 		public override bool Equals(object other)
 		{
-			if (other == null) return IsNull(this);
-			Object o = other as Object;
-			return !ReferenceEquals(o, null) && this == o;
+			return other == null ? IsNull(this) : ReferenceEquals(this, other);
 		}
 
 		public override int GetHashCode() { return id; }
@@ -97,7 +96,7 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
-			Component c = Add((Component)Activator.CreateInstance(componentType));
+			Component c = Add(Engine.Create(componentType));
 			if (Engine.ShouldAwake(this)) Engine.Awake(c);
 			return c;
 		}

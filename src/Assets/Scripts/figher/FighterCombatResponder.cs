@@ -1,0 +1,11 @@
+using UnityEngine;
+
+// A component that takes part in its fighter's fights (FighterCombatResponder* beside this file).
+public interface FighterCombatResponder
+{
+	// false stops the fight before it starts
+	bool CombatWillStart(Fighter first, Fighter second);
+
+	// false spares the loser from dying
+	bool CombatEnded(Fighter winner, Fighter loser);
+}
