@@ -91,6 +91,7 @@ namespace UnityEngine
 				foreach (Component c in g.components) c.destroyed = true;
 			}
 			objects.Clear();
+			Physics2D.colliders.Clear();
 			pendingDestroy.Clear();
 			scenes.Clear();
 			sceneOrder.Clear();
@@ -212,6 +213,7 @@ namespace UnityEngine
 			if (c.awoken && c is MonoBehaviour) Send(c, "OnDestroy");
 			c.destroyed = true;
 			if (!(c is Transform)) c.gameObject.components.Remove(c);
+			if (c is Collider2D) Physics2D.colliders.Remove((Collider2D)c);
 		}
 
 		internal static T Instantiate<T>(T original) where T : Object

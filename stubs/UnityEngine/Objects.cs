@@ -91,6 +91,7 @@ namespace UnityEngine
 		{
 			c.go = this;
 			components.Add(c);
+			if (c is Collider2D) Physics2D.colliders.Add((Collider2D)c);
 			return c;
 		}
 

@@ -186,16 +186,13 @@ namespace UnityEngine
 	{
 		const int AllLayers = ~(1 << 2);
 		internal static readonly Dictionary<Tuple<Collider2D, Collider2D>, bool> contacts = new Dictionary<Tuple<Collider2D, Collider2D>, bool>();
+		internal static readonly List<Collider2D> colliders = new List<Collider2D>();
 
 		static List<Collider2D> Live(int layerMask)
 		{
 			List<Collider2D> list = new List<Collider2D>();
-			foreach (GameObject g in Engine.SceneObjects())
-			{
-				if ((layerMask & (1 << g.layer)) == 0) continue;
-				foreach (Component c in g.components)
-					if (c is Collider2D && ((Collider2D)c).enabled && !c.destroyed) list.Add((Collider2D)c);
-			}
+			foreach (Collider2D c in colliders)
+				if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.IsLive) list.Add(c);
 			return list;
 		}
 

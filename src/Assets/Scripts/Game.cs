@@ -17,6 +17,7 @@ public class Game : MonoBehaviour
 
 	protected Aimer aimer;
 	protected bool isStartingLevel;
+	protected bool hasReportedStart;
 	protected bool canAcceptInput = true;
 	protected bool isAiming;
 	protected bool isRestarting;
@@ -55,8 +56,8 @@ public class Game : MonoBehaviour
 		if (isStartingLevel)
 		{
 			isStartingLevel = false;
+			hasReportedStart = false;
 			StartLevel();
-			BKAnalytics.SendGameplayEvent(BKAnalytics.EventName.LEVEL_START, true);
 		}
 	}
 
@@ -65,6 +66,13 @@ public class Game : MonoBehaviour
 		if (World.GetInstance().GetCurrentLevel() == null)
 		{
 			return;
+		}
+
+		// the player's class is known once the player has started
+		if (!hasReportedStart)
+		{
+			hasReportedStart = true;
+			BKAnalytics.SendGameplayEvent(BKAnalytics.EventName.LEVEL_START, true);
 		}
 
 		if (isRestarting)

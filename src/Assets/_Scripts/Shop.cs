@@ -128,7 +128,7 @@ public class Shop : MonoBehaviour {
 		int maxAllowedShops = shopGroups.Length;
 		if (Globals.IS_PRODUCTION_BUILD){
 			// Only allow as many shops as the number of levels you've beaten (so there's no case where you can access a shop whose LevelData doesn't exist)
-			maxAllowedShops = Mathf.Min(maxAllowedShops, (SaveSystem.GetMaximumUnlockedLevel()+1));
+			maxAllowedShops = Mathf.Min(maxAllowedShops, Mathf.Max(1, SaveSystem.GetMaximumUnlockedLevel()+1));
 		}
 		shopToLoadIndex %= maxAllowedShops;
 

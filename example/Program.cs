@@ -1,0 +1,63 @@
+// Starts Blitzkeep at "Landing" (or the scene named on the command line) and plays it from the
+// commands typed in: tap X Y, tap NAME, drag X1 Y1 X2 Y2, wait SECONDS, show, quit.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		Host.Start(args.Length > 0 ? args[0] : "Landing", "blitzkeep-save.json");
+		Console.WriteLine(Host.Show());
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+			{
+				continue;
+			}
+			string command = words[0];
+			float[] numbers = new float[words.Length - 1];
+			bool allNumbers = true;
+			for (int i = 1; i < words.Length; i++)
+			{
+				allNumbers &= float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i - 1]);
+			}
+
+			if (command == "quit")
+			{
+				break;
+			}
+			else if (command == "show")
+			{
+				Console.WriteLine(Host.Show());
+			}
+			else if (command == "wait" && words.Length == 2 && allNumbers)
+			{
+				Host.Wait(numbers[0]);
+			}
+			else if (command == "tap" && words.Length == 3 && allNumbers)
+			{
+				Host.Tap(numbers[0], numbers[1]);
+			}
+			else if (command == "tap" && words.Length >= 2)
+			{
+				if (!Host.Tap(line.Trim().Substring(4).Trim()))
+				{
+					Console.WriteLine("Nothing called that is on screen.");
+				}
+			}
+			else if (command == "drag" && words.Length == 5 && allNumbers)
+			{
+				Host.Drag(numbers[0], numbers[1], numbers[2], numbers[3]);
+			}
+			else
+			{
+				Console.WriteLine("Commands: tap X Y | tap NAME | drag X1 Y1 X2 Y2 | wait SECONDS | show | quit");
+			}
+		}
+	}
+}

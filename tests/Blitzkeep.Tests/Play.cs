@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// Starting the game through the host as a player would, with progress saved beforehand if asked.
+public static class Play
+{
+	public static void From(string scene, Action savedProgress = null)
+	{
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file, "{}");
+		PlayerPrefs.UseFile(file);
+		if (savedProgress != null)
+		{
+			savedProgress();
+		}
+		Host.Start(scene, file);
+	}
+
+	public static string Text(string name)
+	{
+		return GameObject.Find(name).GetComponent<TextMesh>().text;
+	}
+
+	// What the game printed while the action ran.
+	public static string Output(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+}
