@@ -17,6 +17,7 @@ public static class GameScene
 		aimer.aimerLinePrefab = Engine.Prefab("AimDot");
 		aimer.aimerLinePrefab.AddComponent<SpriteRenderer>().sprite = Host.Art("dot", 0.1f, 0.1f);
 		aimer.maxAimerDistance = 4;
+		aimer.aimerChangeDamping = 10;
 
 		ObjectManager manager = new GameObject("ObjectManager").AddComponent<ObjectManager>();
 		Prefabs.FillObjectManager(manager);

@@ -126,7 +126,9 @@ public static class Prefabs
 		sprite.sprites = Frames(name, frames);
 		sprite.delay = 0.06f;
 		sprite.wrapMode = "clamp";
-		explosion.AddComponent<LimitedLifeObject>().lifespan = frames * 0.06f + 0.2f;
+		LimitedLifeObject life = explosion.AddComponent<LimitedLifeObject>();
+		life.lifespan = frames * 0.06f + 0.2f;
+		life.destroyWhenOutOfBounds = false;
 		return explosion;
 	}
 

@@ -14,6 +14,8 @@ public static class Play
 		{
 			savedProgress();
 		}
+		// a fresh run of the game: the death screen counts its showings from nought
+		typeof(GameGUI).GetField("timesShownDeath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
 		Host.Start(scene, file);
 	}
 

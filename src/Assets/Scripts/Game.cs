@@ -163,9 +163,10 @@ public class Game : MonoBehaviour
 		return Time.timeScale == 0;
 	}
 
+	// A hero who is dying (say the darkness took the boss too) does not win.
 	public void PlayerWonLevel()
 	{
-		if (isWinning)
+		if (isWinning || !PlayerIsAlive())
 		{
 			return;
 		}

@@ -1,0 +1,75 @@
+using UnityEngine;
+
+// Playing a level through the host: starting it from the level select, clearing a room, flinging.
+public static class GamePlay
+{
+	public static PlayerFighter StartLevel1()
+	{
+		Play.From("Landing", () => SaveSystem.SetTutorialWasFinished(true));
+		Host.Tap("TapToPlay");
+		Host.Tap("Level1");
+		Host.Wait(1);
+		return Game.GetInstance().GetPlayerFighter();
+	}
+
+	// Takes everything spawned out of the current room.
+	public static void ClearRoom()
+	{
+		Transform container = World.GetInstance().GetCurrentEntityContainer();
+		for (int i = 0; i < container.childCount; i++)
+		{
+			Object.Destroy(container.GetChild(i).gameObject);
+		}
+		Host.Frames(1);
+	}
+
+	// Puts a copy of a prefab in the current room, at a place in room coordinates.
+	public static T Put<T>(GameObject prefab, float x, float y) where T : Component
+	{
+		GameObject thing = Object.Instantiate(prefab);
+		thing.transform.parent = World.GetInstance().GetCurrentEntityContainer();
+		thing.transform.localPosition = new Vector3(x, y, 0);
+		Mover mover = thing.GetComponent<Mover>();
+		if (mover != null)
+		{
+			mover.movementEnabled = false;
+		}
+		return thing.GetComponent<T>();
+	}
+
+	public static GameObject Enemy(int index)
+	{
+		return World.GetInstance().GetCurrentLevel().spawnGroups[0].levelObjects[index].gameObject;
+	}
+
+	// Presses on the hero, drags towards the point (in room coordinates) and lets go.
+	public static void FlingTowards(float x, float y)
+	{
+		Vector3 from = Camera.main.WorldToScreenPoint(Game.GetInstance().player.transform.position);
+		Vector3 to = Camera.main.WorldToScreenPoint(World.GetInstance().GetCurrentRoom().transform.position + new Vector3(x, y, 0));
+		Vector3 direction = (to - from).normalized;
+		Host.Drag(from.x, from.y, from.x + direction.x * 150, from.y + direction.y * 150);
+	}
+
+	// Goes north through the rooms' exits to the boss room.
+	public static void EnterBossRoom()
+	{
+		while (!(World.GetInstance().GetCurrentRoom() is BossRoom))
+		{
+			ClearRoom();
+			Room room = World.GetInstance().GetCurrentRoom();
+			Vector3 exit = room.GetExitPosition(0, 1) - room.transform.position;
+			FlingTowards(exit.x, exit.y);
+			WaitUntil(() => World.GetInstance().GetCurrentRoom() != room, 3);
+			Host.Wait(1);
+		}
+	}
+
+	public static void WaitUntil(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += Host.FrameTime)
+		{
+			Host.Frames(1);
+		}
+	}
+}
