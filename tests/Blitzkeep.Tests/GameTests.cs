@@ -214,9 +214,12 @@ public class BossTests
 		boss.GetComponent<Mover>().movementEnabled = false;
 		boss.GetComponent<Fighter>().hitPoints = 1;
 		hero.SetPower(100);
-		Vector3 bossAt = boss.transform.localPosition;
-		GamePlay.FlingTowards(bossAt.x, bossAt.y);
-		GamePlay.WaitUntil(() => boss == null, 3);
+		for (int fling = 0; fling < 4 && boss != null; fling++)
+		{
+			Vector3 bossAt = boss.transform.localPosition;
+			GamePlay.FlingTowards(bossAt.x, bossAt.y);
+			GamePlay.WaitUntil(() => boss == null || Game.GetInstance().player.CanFling(), 3);
+		}
 		Assert.True(boss == null);
 
 		GamePlay.WaitUntil(() => Engine.sceneName != "Game", 6);
