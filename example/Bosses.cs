@@ -1,4 +1,6 @@
-// The bosses, each holding the parts its script uses.
+// The bosses, one per boss script in src/, each holding the parts its script uses. Engine
+// animations are not built: where a script's attack waits for a field an animation would set
+// (shouldEmitSpores, shootAFireball, ...), that field is the way in.
 using UnityEngine;
 
 public static class Bosses
@@ -39,5 +41,105 @@ public static class Bosses
 		spore.gameObject.AddComponent<LimitedLifeObject>().lifespan = 3;
 		crab.sporePrefab = spore.gameObject;
 		return crab.gameObject;
+	}
+
+	// A statue in the middle of the room that swings its arms and breathes fire; its head is its life.
+	public static GameObject Statue()
+	{
+		GameObject statue = Prefabs.Thing("Stone Statue", 1.4f, 1.6f);
+		statue.AddComponent<LevelObject>();
+		statue.AddComponent<Rigidbody2D>();
+		statue.AddComponent<AudioSource>();
+		statue.AddComponent<Animator>();
+		Mover mover = statue.AddComponent<Mover>();
+		mover.ignoresWalls = true;
+		mover.speed = 0.5f;
+		statue.AddComponent<MoverPatternOrbit>().fixedAroundStartingPosition = true;
+		StatueBoss boss = statue.AddComponent<StatueBoss>();
+		boss.head = Part("Statue Head", statue.transform, 0, 0.6f, 2);
+		boss.head.GetComponent<Fighter>().hitPoints = 2;
+		boss.head.GetComponent<Fighter>().invulnerabilityPeriod = 1;
+		boss.jaw = Part("Statue Jaw", statue.transform, 0, 0.2f, 1);
+		boss.leftArm = Part("Statue Left Arm", statue.transform, -0.8f, 0, 1);
+		boss.rightArm = Part("Statue Right Arm", statue.transform, 0.8f, 0, 1);
+		boss.leftArmFlames = Host.Picture("Left Flames", boss.leftArm.transform, 0, 0.3f, 0.3f, 0.3f).gameObject;
+		boss.rightArmFlames = Host.Picture("Right Flames", boss.rightArm.transform, 0, 0.3f, 0.3f, 0.3f).gameObject;
+		boss.mainPart = boss.head;
+		boss.swingSounds = new AudioClip[] { Host.Sound("swing") };
+		boss.fireSounds = new AudioClip[] { Host.Sound("roar") };
+		SpellCaster caster = statue.AddComponent<SpellCaster>();
+		caster.castingFighter = boss.jaw.GetComponent<Fighter>();
+		caster.spellPrefabs = new Spell[] { Content.Spell<SpellSpawnPatternForwardArc>("Statue Fire", Content.Projectile("Flame", Content.EnemyFaction), 3, 4) };
+		return statue;
+	}
+
+	// A ghost that circles with ghosts of its own, more after each hurt.
+	public static GameObject Ghost()
+	{
+		GhostBoss ghost = Body<GhostBoss>("Ghost Queen", 2, 3, 0.6f, 1);
+		ghost.normalGhostPrefab = Content.Enemy<MoverPatternSine>("Haunt", 1, 0).gameObject;
+		ghost.strongGhostPrefab = Content.Enemy<MoverPatternSine>("Wraith", 1, 0).gameObject;
+		ghost.normalGhostCountPerPhase = new int[] { 2, 3, 4 };
+		ghost.strongGhostCountPerPhase = new int[] { 0, 1, 2 };
+		ghost.minGhostRadius = new Vector2(1, 1);
+		ghost.maxGhostRadius = new Vector2(1.8f, 1.8f);
+		ghost.ghostRadiusSpeed = 1;
+		ghost.ghostRadiusDelay = 1;
+		ghost.ghostRotateSpeed = 0.2f;
+		ghost.ghostCatchupSpeed = 5;
+		return ghost.gameObject;
+	}
+
+	// A toad that throws its frogs at the hero.
+	public static GameObject Frog()
+	{
+		FrogBoss toad = Body<FrogBoss>("Toad Lord", 2, 3, 0.4f, 1.2f);
+		toad.frogs = new Fighter[3];
+		for (int i = 0; i < 3; i++)
+		{
+			toad.frogs[i] = Part("Frog " + i, toad.transform, -0.8f + 0.8f * i, -0.9f, 1).GetComponent<Fighter>();
+		}
+		return toad.gameObject;
+	}
+
+	// An orc that swings two weapons and drags the stop pads to itself.
+	public static GameObject Orc()
+	{
+		OrcBoss orc = Body<OrcBoss>("Orc Chief", 3, 3, 0, 1.2f);
+		orc.rightWeapon = Part("Right Club", orc.transform, 0.9f, 0, 1).GetComponent<Fighter>();
+		orc.leftWeapon = Part("Left Club", orc.transform, -0.9f, 0, 1).GetComponent<Fighter>();
+		orc.rightWeaponCircleAttack = Part("Right Sweep", orc.transform, 1.4f, -0.4f, 1).GetComponent<Fighter>();
+		orc.leftWeaponCircleAttack = Part("Left Sweep", orc.transform, -1.4f, -0.4f, 1).GetComponent<Fighter>();
+		orc.obstaclePrefab = Prefabs.Thing("Boulder", 0.6f, 0.6f);
+		return orc.gameObject;
+	}
+
+	// A skeleton that follows the hero and swings its swords; without legs it stops, without a head it wanders.
+	public static GameObject SkeletonKing()
+	{
+		BossFighter main = Content.Enemy<MoverPatternStraight, BossFighter>("Skeleton King", 3, 0.8f);
+		main.hitPoints = 3;
+		main.isBoss = true;
+		main.invulnerabilityPeriod = 1;
+		SkeletonKingBoss king = main.gameObject.AddComponent<SkeletonKingBoss>();
+		king.head = Part("Skull", main.transform, 0, 0.5f, 1);
+		king.leftArm = Part("Left Sword", main.transform, -0.6f, 0.1f, 1);
+		king.rightArm = Part("Right Sword", main.transform, 0.6f, 0.1f, 1);
+		king.leftLeg = Part("Left Femur", main.transform, -0.3f, -0.5f, 1);
+		king.rightLeg = Part("Right Femur", main.transform, 0.3f, -0.5f, 1);
+		king.swingSounds = new AudioClip[] { Host.Sound("clang") };
+		main.gameObject.AddComponent<MoverUpdaterSkeletonKing>();
+		return main.gameObject;
+	}
+
+	// A cactus that shrinks and hurries each time it is hit.
+	public static GameObject CactusKing()
+	{
+		BossFighter cactus = Content.Enemy<MoverPatternBounce, BossFighter>("Cactus King", 1, 0.6f);
+		cactus.hitPoints = 3;
+		cactus.isBoss = true;
+		cactus.invulnerabilityPeriod = 1;
+		cactus.gameObject.AddComponent<CactusKingBoss>();
+		return cactus.gameObject;
 	}
 }

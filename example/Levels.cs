@@ -9,11 +9,14 @@ public static class Levels
 		GameObject[] consumables = Consumables();
 		world.levelPrefabs = new Level[] {
 			Numbered("Puddland", 1, 2, 4, Bosses.Crab(), consumables, Content.Slime(), Content.Bat(), Content.Spider(), Content.Wisp()),
-			Numbered("Archeologia", 2, 2, 8, Bosses.Crab(), consumables, Content.Bat(), Content.Spider(), Content.Skeleton(), Content.Golem(), Content.Lich()),
-			Numbered("Spookane", 2, 3, 12, Bosses.Crab(), consumables, Content.Ghost(), Content.Wisp(), Content.Skeleton(), Content.Lich(), Content.Mimic()),
-			Numbered("Amphibia", 2, 3, 16, Bosses.Crab(), consumables, Content.Slime(), Content.Spider(), Content.Hive(), Content.Magnetite(), Content.Beetle()),
-			Numbered("Impopolis", 3, 3, 20, Bosses.Crab(), consumables, Content.Golem(), Content.Lich(), Content.Mimic(), Content.Hive(), Content.Magnetite()),
+			Numbered("Archeologia", 2, 2, 8, Bosses.Statue(), consumables, Content.Bat(), Content.Spider(), Content.Skeleton(), Content.Golem(), Content.Lich()),
+			Numbered("Spookane", 2, 3, 12, Bosses.Ghost(), consumables, Content.Ghost(), Content.Wisp(), Content.Skeleton(), Content.Lich(), Content.Mimic()),
+			Numbered("Amphibia", 2, 3, 16, Bosses.Frog(), consumables, Content.Slime(), Content.Spider(), Content.Hive(), Content.Magnetite(), Content.Beetle()),
+			Numbered("Impopolis", 3, 3, 20, Bosses.Orc(), consumables, Content.Golem(), Content.Lich(), Content.Mimic(), Content.Hive(), Content.Magnetite()),
 		};
+		world.tutorialLevelPrefab = Tutorial();
+		world.endlessLevelPrefab = Endless(consumables);
+		world.bossFightLevelPrefab = BossArena();
 	}
 
 	static GameObject[] Consumables()
@@ -31,7 +34,17 @@ public static class Levels
 	// A numbered level: enemies up to the given power above the player's, and its boss.
 	static Level Numbered(string name, int width, int height, int enemyPower, GameObject boss, GameObject[] consumables, params Fighter[] enemies)
 	{
-		Level level = Engine.Prefab(name).AddComponent<Level>();
+		Level level = Make<Level>(name, width, height);
+		level.roomPrefabs = new GameObject[] { Room<Room>(name + " Room").gameObject, PlacedRoom(name + " Hall").gameObject };
+		level.bossRoomPrefab = BossRoom(name + " Boss Room").gameObject;
+		level.bossPrefab = boss;
+		level.spawnGroups = Groups(level.transform, enemyPower, consumables, enemies);
+		return level;
+	}
+
+	static T Make<T>(string name, int width, int height) where T : Level
+	{
+		T level = Engine.Prefab(name).AddComponent<T>();
 		level.levelName = name;
 		level.width = width;
 		level.height = height;
@@ -44,23 +57,125 @@ public static class Levels
 		level.spikeBackgroundMaterial = new Material();
 		level.spikeBackgroundMaterial.color = Color.red;
 		level.theme = Theme(level.transform, name);
-		level.roomPrefabs = new GameObject[] { Room<Room>(name + " Room").gameObject, PlacedRoom(name + " Hall").gameObject };
-		level.bossRoomPrefab = BossRoom(name + " Boss Room").gameObject;
-		level.bossPrefab = boss;
+		return level;
+	}
 
+	static LevelSpawnGroup[] Groups(Transform level, int enemyPower, GameObject[] consumables, Fighter[] enemies)
+	{
 		GameObject[] enemyObjects = new GameObject[enemies.Length];
 		for (int i = 0; i < enemies.Length; i++)
 		{
 			enemyObjects[i] = enemies[i].gameObject;
 		}
-		level.spawnGroups = new LevelSpawnGroup[] {
-			Group(level.transform, "enemies", 0, 0.6f, 1.4f, 1, enemyPower, enemyObjects),
-			Group(level.transform, "gear", 1, 0.1f, 0.4f, 1, 4, Prefabs.gear),
-			Group(level.transform, "coins", 2, 0.3f, 1, 0, 0, Content.Coin("Coin", 1).gameObject, Content.Coin("Gem", 5).gameObject),
-			Group(level.transform, "consumables", 3, 0.1f, 0.4f, 0, 0, consumables),
-			Group(level.transform, "stopPads", 4, 0, 0, 0, 0, Content.StopPad().gameObject),
+		return new LevelSpawnGroup[] {
+			Group(level, "enemies", 0, 0.6f, 1.4f, 1, enemyPower, enemyObjects),
+			Group(level, "gear", 1, 0.1f, 0.4f, 1, 4, Prefabs.gear),
+			Group(level, "coins", 2, 0.3f, 1, 0, 0, Content.Coin("Coin", 1).gameObject, Content.Coin("Gem", 5).gameObject),
+			Group(level, "consumables", 3, 0.1f, 0.4f, 0, 0, consumables),
+			Group(level, "stopPads", 4, 0, 0, 0, 0, Content.StopPad().gameObject),
 		};
+	}
+
+	// The tutorial: a room a lesson (swipe, boost, experience, items, the timer), then the Cactus King.
+	static Level Tutorial()
+	{
+		Level level = Make<Level>("Tutorial", 1, 5);
+		level.useRoomPrefabsSequentially = true;
+		level.enemyPowerIncreasesByPreviousLevelPlayerPower = false;
+
+		PrefabRoom swipe = Lesson<TutorialControllerSwipe>("Swipe Lesson", "Ye fly on yer own now.\nSwipe to steer to the door!", 0);
+		swipe.gameObject.GetComponentInChildren<TutorialControllerSwipe>().swipeIndicator = Host.Picture("SwipeHint", swipe.transform, 0, 0, 1, 0.4f).gameObject;
+
+		PrefabRoom boost = Lesson<TutorialControllerBoost>("Boost Lesson", "Tap just as ye hit a wall\nto boost through it all!", 0.5f);
+		TutorialControllerBoost boostLesson = boost.gameObject.GetComponentInChildren<TutorialControllerBoost>();
+		boostLesson.gameObject.AddComponent<MoverUpdaterTutorialBoost>();
+		boostLesson.tapIndicator = Host.Picture("TapHint", boost.transform, 0, 0, 0.6f, 0.6f).gameObject;
+		boostLesson.tapIndicator.SetActive(false);
+
+		PrefabRoom experience = Lesson<TutorialControllerXP>("Experience Lesson", "Beat weaker foes for EXP.\nEXP makes ye stronger!", 0.5f);
+		experience.gameObject.GetComponentInChildren<TutorialControllerXP>().postKillText = "Well fought! On to the door.";
+		Place(Lesson(Content.Slime(), 1), experience.entityContainer, 0.3f, 0.5f);
+		Place(Lesson(Content.Bat(), 1), experience.entityContainer, 0.7f, 0.6f);
+
+		PrefabRoom items = Lesson<TutorialControllerItems>("Item Lesson", "That brute is too strong.\nGo on, give it a try.", 0.5f);
+		TutorialControllerItems itemLesson = items.gameObject.GetComponentInChildren<TutorialControllerItems>();
+		itemLesson.deathScreenText = "Told ye! Ye need a weapon for that one.";
+		itemLesson.addedItemText = "Here, take this axe!";
+		itemLesson.postKillText = "Gear adds to yer POW!";
+		Place(Lesson(Content.Beetle(), 6), items.entityContainer, 0.5f, 0.7f);
+		itemLesson.addedItem = Instantiate(Prefabs.gear[2], items.entityContainer, 0.5f, 0.3f);
+		itemLesson.itemExplosion = Instantiate(Prefabs.Explosion("Item Puff", 4), items.entityContainer, 0.5f, 0.3f);
+		itemLesson.handIndicator = Host.Picture("HandHint", items.transform, 0, -2, 0.5f, 0.5f).gameObject;
+
+		PrefabRoom timer = Lesson<TutorialControllerTimer>("Timer Lesson", "Mind the clock! When it runs out,\nthe darkness comes.", 0.5f);
+		timer.timeLimit = 8;
+		TutorialControllerTimer timerLesson = timer.gameObject.GetComponentInChildren<TutorialControllerTimer>();
+		timerLesson.deathText = "Too slow, youngin'. Let me help.";
+		timerLesson.killAllMonstersText = "Begone, beasts!";
+		Place(Lesson(Content.Golem(), 99), timer.entityContainer, 0.5f, 0.8f);
+
+		level.roomPrefabs = new GameObject[] { swipe.gameObject, boost.gameObject, experience.gameObject, items.gameObject, timer.gameObject };
+		level.bossRoomPrefab = BossRoom("Cactus Garden").gameObject;
+		level.bossPrefab = Bosses.CactusKing();
+		level.spawnGroups = new LevelSpawnGroup[] { Group(level.transform, "stopPads", 0, 0, 0, 0, 0, Content.StopPad().gameObject) };
 		return level;
+	}
+
+	// A tutorial room: its lesson (a TutorialController beside the room's talking text) over the
+	// upper part of the room, where the door is.
+	static PrefabRoom Lesson<T>(string name, string text, float boostTime) where T : TutorialController
+	{
+		PrefabRoom room = Room<PrefabRoom>(name);
+		room.entityContainer = Host.Make("Entity Container", room.transform, 0, 0).transform;
+		T lesson = Host.Make(name + " Controller", room.transform, 0, 2).AddComponent<T>();
+		lesson.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(5.6f, 3);
+		lesson.GetComponent<BoxCollider2D>().isTrigger = true;
+		lesson.playerBoostTime = boostTime;
+		lesson.text = Host.Talky("Lesson", room.transform, 0, 3.6f, text);
+		return room;
+	}
+
+	// A lesson's foe: it stands still at the power given.
+	static GameObject Lesson(Fighter enemy, int power)
+	{
+		enemy.power = power;
+		enemy.GetComponent<Mover>().movementEnabled = false;
+		return enemy.gameObject;
+	}
+
+	static GameObject Instantiate(GameObject prefab, Transform container, float x, float y)
+	{
+		Place(prefab, container, x, y);
+		return container.GetChild(container.childCount - 1).gameObject;
+	}
+
+	// The Abyss: rooms made as the hero goes, in one theme or another, harder each room.
+	static Level Endless(GameObject[] consumables)
+	{
+		EndlessLevel abyss = Make<EndlessLevel>("The Abyss", 1, 1);
+		abyss.roomPrefabs = new GameObject[] { Room<EndlessRoom>("Abyss Room").gameObject };
+		abyss.possibleThemes = new LevelTheme[] { abyss.theme, Theme(abyss.transform, "Deep Abyss") };
+		abyss.spawnGroupsTheme0 = Groups(abyss.transform, 6, consumables, new Fighter[] { Content.Slime(), Content.Bat(), Content.Spider() });
+		abyss.spawnGroupsTheme1 = Groups(abyss.transform, 6, consumables, new Fighter[] { Content.Ghost(), Content.Wisp(), Content.Skeleton() });
+		abyss.bonusTheme = Theme(abyss.transform, "Treasure Vault");
+		abyss.spawnGroupsBonusTheme = new LevelSpawnGroup[] {
+			Group(abyss.transform, "coins", 0, 2, 3, 0, 0, Content.Coin("Coin", 1).gameObject, Content.Coin("Gem", 5).gameObject),
+		};
+		abyss.bonusHeroSprites = Prefabs.Frames("treasure hero", 2);
+		abyss.roomCountBeforeBonusTheme = 5;
+		abyss.spawnGroups = abyss.spawnGroupsTheme0;
+		return abyss;
+	}
+
+	// The boss test: one room, then the Skeleton King.
+	static Level BossArena()
+	{
+		Level arena = Make<Level>("Boss Arena", 1, 1);
+		arena.roomPrefabs = new GameObject[] { Room<Room>("Arena Gate").gameObject };
+		arena.bossRoomPrefab = BossRoom("Arena").gameObject;
+		arena.bossPrefab = Bosses.SkeletonKing();
+		arena.spawnGroups = new LevelSpawnGroup[] { Group(arena.transform, "stopPads", 0, 0, 0, 0, 0, Content.StopPad().gameObject) };
+		return arena;
 	}
 
 	static LevelTheme Theme(Transform level, string name)

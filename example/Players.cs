@@ -14,6 +14,9 @@ public static class Players
 		GameObject mage = Player("mage");
 		mage.AddComponent<SpellPowerIncreaser>();
 		mage.GetComponent<PlayerFighter>().spellPowerGUISprite = Host.Art("spell power");
+		SpellCaster spells = mage.AddComponent<SpellCaster>();
+		spells.spellPrefabs = new Spell[] { Content.Spell<SpellSpawnPatternForward>("Magic Missile", Content.Projectile("Missile", 0), 1, 2) };
+		mage.AddComponent<SpellCasterAbility>();
 
 		GameObject ninja = Player("ninja");
 		FighterCombatResponderTeleport teleport = ninja.AddComponent<FighterCombatResponderTeleport>();

@@ -136,7 +136,7 @@ public static class Prefabs
 	{
 		GameObject exit = Thing(name, 1.2f, 0.4f);
 		exit.layer = Globals.LAYER_DOORS;
-		exit.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 1);
+		exit.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 0.8f);
 		exit.GetComponent<BoxCollider2D>().isTrigger = true;
 		exit.AddComponent<AudioSource>();
 		Exit script = exit.AddComponent<Exit>();

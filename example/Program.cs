@@ -1,5 +1,6 @@
 // Starts Blitzkeep at "Landing" (or the scene named on the command line) and plays it from the
 // commands typed in: tap X Y, tap NAME, drag X1 Y1 X2 Y2, wait SECONDS, show, quit.
+// --development runs it as a development build (Globals.IS_PRODUCTION_BUILD off: debug buttons).
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -8,7 +9,19 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		Host.Start(args.Length > 0 ? args[0] : "Landing", "blitzkeep-save.json");
+		string scene = "Landing";
+		foreach (string arg in args)
+		{
+			if (arg == "--development")
+			{
+				Globals.IS_PRODUCTION_BUILD = false;
+			}
+			else
+			{
+				scene = arg;
+			}
+		}
+		Host.Start(scene, "blitzkeep-save.json");
 		Console.WriteLine(Host.Show());
 
 		string line;

@@ -322,7 +322,7 @@ public class BossRoom : PrefabRoom
 			string ftrName = (Game.GetInstance().player.GetComponent(typeof(PlayerFighter)) as PlayerFighter).fighterName;
 			if (ftrName.Equals("warrior") || ftrName.Equals("debug"))
 			{
-				if (SaveSystem.GetDeathCountAtLevel(World.GetInstance().GetCurrentLevelIndex()) == initialPlayerDeathCount)
+				if (World.GetInstance().GetCurrentLevelIndex() >= 0 && SaveSystem.GetDeathCountAtLevel(World.GetInstance().GetCurrentLevelIndex()) == initialPlayerDeathCount)
 				{
 					ScoresHandler.GetInstance().AwardAchievement((ScoresHandler.Acheivement)World.GetInstance().GetCurrentLevelIndex());
 				}

@@ -3,13 +3,59 @@ using UnityEngine;
 // Playing a level through the host: starting it from the level select, clearing a room, flinging.
 public static class GamePlay
 {
-	public static PlayerFighter StartLevel1()
+	public static PlayerFighter StartLevel1(string heroClass = "warrior")
 	{
-		Play.From("Landing", () => SaveSystem.SetTutorialWasFinished(true));
+		Play.From("Landing", () =>
+		{
+			SaveSystem.SetTutorialWasFinished(true);
+			SaveSystem.SetSelectedClass(heroClass);
+		});
 		Host.Tap("TapToPlay");
 		Host.Tap("Level1");
 		Host.Wait(1);
 		return Game.GetInstance().GetPlayerFighter();
+	}
+
+	// Starts a level where the save says the hero reached its boss room (x, y) from below.
+	public static PlayerFighter StartAtBoss(int levelIndex, int x, int y)
+	{
+		Play.From("Landing", () =>
+		{
+			SaveSystem.SetWaypointPositionAtLevel(levelIndex, new Vector2(x, y));
+			SaveSystem.SetWaypointDoorPositionAtLevel(levelIndex, new Vector2(0, -1));
+		});
+		Host.Tap("TapToPlay");
+		World.GetInstance().SetLevel(levelIndex);
+		Game.GetInstance().BeginGame();
+		Host.Wait(1.5f);
+		return Game.GetInstance().GetPlayerFighter();
+	}
+
+	// A hero strong enough flings at the boss's weak spot until the boss falls and the level ends.
+	public static void DefeatBoss(GameObject boss, GameObject weakSpot)
+	{
+		Game.GetInstance().GetPlayerFighter().SetPower(1000);
+		for (int fling = 0; fling < 8 && boss != null; fling++)
+		{
+			WaitUntil(() => Game.GetInstance().player.CanFling(), 4);
+			Vector3 at = weakSpot.transform.position - World.GetInstance().GetCurrentRoom().transform.position;
+			FlingTowards(at.x, at.y);
+			WaitUntil(() => boss == null || Game.GetInstance().player.CanFling(), 4);
+		}
+		WaitUntil(() => Engine.sceneName != "Game", 6);
+	}
+
+	public static int Count(string name)
+	{
+		int count = 0;
+		foreach (GameObject g in Engine.SceneObjects())
+		{
+			if (g.name == name)
+			{
+				count++;
+			}
+		}
+		return count;
 	}
 
 	// Takes everything spawned out of the current room.

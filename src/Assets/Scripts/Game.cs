@@ -314,7 +314,7 @@ public class Game : MonoBehaviour
 			return;
 		}
 
-		if (Input.GetMouseButtonDown(0) && player.CanFling() && Globals.MouseRaycast(Globals.LAYER_MASK_CLICKABLE) == null)
+		if (Input.GetMouseButtonDown(0) && player.CanFling() && Globals.MouseRaycast(Globals.LAYER_MASK_CLICKABLE) == null && !IsOnAbilityCorner())
 		{
 			isAiming = true;
 			aimer.SetActive(true);
@@ -328,6 +328,12 @@ public class Game : MonoBehaviour
 			}
 			aimer.SetActive(false);
 		}
+	}
+
+	// The bottom-left corner that PlayerFighter gives to a class's ability, if it has one.
+	protected bool IsOnAbilityCorner()
+	{
+		return GetPlayerFighter().GetComponent(typeof(PlayerFighter.Ability)) != null && Input.mousePosition.x <= 50 && Input.mousePosition.y <= 50;
 	}
 
 	// On the death screen a tap restarts the level, or shows the ad if it was on the ad button.

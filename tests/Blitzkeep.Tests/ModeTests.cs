@@ -1,0 +1,100 @@
+using UnityEngine;
+using Xunit;
+
+public class ModeTests
+{
+	[Fact]
+	public void TheTutorialsFirstLessonTalksAndADeathMovesItOn()
+	{
+		Play.From("Landing");
+		Host.Tap("TapToPlay");
+		Host.Tap("Tutorial");
+		Assert.Equal(Globals.LEVEL_INDEX_TUTORIAL, World.GetInstance().GetCurrentLevelIndex());
+		Host.Wait(2);
+		TutorialController lesson = GameObject.Find("OriginalTutorialController0,0").GetComponent<TutorialController>();
+		Assert.Equal(0, lesson.GetStep());
+		Assert.Equal("Ye fly on yer own now. Swipe to steer to the door!", lesson.text.GetComponent<TextMesh>().text);
+		Assert.True(Game.GetInstance().player.movementEnabled);
+
+		World.GetInstance().GetCurrentRoom().SetTimeRemaining(0.1f);
+		Host.Wait(2);
+		Host.Tap(270, 300);
+		Host.Wait(1);
+		Assert.True(Game.GetInstance().PlayerIsAlive());
+		Assert.Equal(1, lesson.GetStep());
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void TheAbyssMakesHarderRoomsAsTheHeroGoesAndSavesTheScoreOnDeath()
+	{
+		Play.From("Landing");
+		Host.Tap("TapToPlay");
+		Host.Tap("Abyss");
+		Host.Tap("Abyss");
+		Host.Wait(1.5f);
+		EndlessLevel abyss = (EndlessLevel)World.GetInstance().GetCurrentLevel();
+		float strongest = abyss.GetSpawnGroupForKey("enemies").GetHighestWeightedValue();
+		GamePlay.ClearRoom();
+		Room first = World.GetInstance().GetCurrentRoom();
+		Vector3 exit = first.GetExitPosition(0, 1) - first.transform.position;
+		GamePlay.FlingTowards(exit.x, exit.y);
+		GamePlay.WaitUntil(() => World.GetInstance().GetCurrentRoom() != first, 3);
+		Host.Wait(1);
+		Assert.NotNull(abyss.GetRoom(0, 1));
+		Assert.True(abyss.GetSpawnGroupForKey("enemies").GetHighestWeightedValue() > strongest);
+
+		GamePlay.ClearRoom();
+		PlayerFighter hero = Game.GetInstance().GetPlayerFighter();
+		Vector3 at = hero.transform.position - World.GetInstance().GetCurrentRoom().transform.position;
+		GamePlay.Put<Fighter>(GamePlay.Enemy(0), at.x, at.y + 0.6f).SetPower(1);
+		GamePlay.FlingTowards(at.x, at.y + 3);
+		World.GetInstance().GetCurrentRoom().SetTimeRemaining(0.3f);
+		int score = 0;
+		GamePlay.WaitUntil(() => { if (hero != null) score = hero.FindScore(); return hero == null; }, 3);
+		Assert.True(score > 0);
+		Assert.Equal(score, SaveSystem.GetScoreAtLevel(Globals.LEVEL_INDEX_ENDLESS));
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void TheBossFightLevelIsOnlyOfferedWithTheProductionFlagOff()
+	{
+		Play.From("Landing");
+		Host.Tap("TapToPlay");
+		Assert.Null(GameObject.Find("BossTest"));
+		Assert.Null(GameObject.Find("UnlockLevels"));
+		Globals.IS_PRODUCTION_BUILD = false;
+		try
+		{
+			Host.Tap("Credits");
+			Host.Tap("Back");
+			Host.Tap("BossTest");
+			Assert.Equal("Game", Engine.sceneName);
+			Assert.Equal(Globals.LEVEL_INDEX_BOSS_FIGHT, World.GetInstance().GetCurrentLevelIndex());
+			Assert.Empty(Engine.errors);
+		}
+		finally
+		{
+			Globals.IS_PRODUCTION_BUILD = true;
+		}
+	}
+
+	[Fact]
+	public void HoldingTheAbilityCornerCastsTheMagesSpellsUntilLetGo()
+	{
+		PlayerFighter mage = GamePlay.StartLevel1("mage");
+		SpellCaster spells = mage.GetComponent<SpellCaster>();
+		Input.SetMouse(20, 20);
+		Input.SetButton(0, true);
+		Host.Wait(2);
+		Assert.True(spells.CanAutomaticallyCastSpells());
+		Assert.True(GamePlay.Count("Missile(Clone)") > 0);
+
+		Input.SetButton(0, false);
+		Host.Frames(2);
+		Assert.False(spells.CanAutomaticallyCastSpells());
+		Assert.False(mage.GetComponent<Mover>().movementEnabled);
+		Assert.Empty(Engine.errors);
+	}
+}
