@@ -230,3 +230,46 @@ public class BossTests
 		Assert.Empty(Engine.errors);
 	}
 }
+
+public class ProgressTests
+{
+	[Fact]
+	public void ANewLevelStartsWithTheHeroSavedAtTheEndOfTheOneBefore()
+	{
+		Play.From("Landing", () =>
+		{
+			SaveSystem.SetTutorialWasFinished(true);
+			SaveSystem.SetXPAtLevel(0, 20, false);
+			SaveSystem.SetNameAtLevel(0, "Thorr", false);
+			SaveSystem.SetGearStringAtLevel(0, "Sword:4", false);
+		});
+		Host.Tap("TapToPlay");
+		Host.Tap("Level2");
+		Host.Tap("Level2");
+		Host.Wait(1);
+
+		PlayerFighter hero = Game.GetInstance().GetPlayerFighter();
+		Assert.Equal(1, World.GetInstance().GetCurrentLevelIndex());
+		Assert.Equal("Thorr", hero.GetPlayerName());
+		Assert.Equal(20, hero.GetTotalGatheredExperience());
+		Assert.Equal(4, hero.GetFighterGearForSlot("weapon").GetPower());
+		Assert.Equal(2 + 2 * 3 + 4, hero.GetPower());
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void ARestartFromThePauseMenuForgetsTheWaypointAndStartsOver()
+	{
+		GamePlay.StartLevel1();
+		GamePlay.EnterBossRoom();
+		Host.Tap("Menu");
+		Host.Tap("Restart");
+		Host.Wait(1);
+
+		Assert.False(SaveSystem.HasWaypointAtLevel(0));
+		Assert.Equal(0, World.GetInstance().GetCurrentRoom().GetY());
+		Assert.Equal(1, SaveSystem.GetDeathCountAtLevel(0));
+		Assert.False(Game.GetInstance().IsPaused());
+		Assert.Empty(Engine.errors);
+	}
+}
