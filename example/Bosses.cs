@@ -110,7 +110,6 @@ public static class Bosses
 		orc.leftWeapon = Part("Left Club", orc.transform, -0.9f, 0, 1).GetComponent<Fighter>();
 		orc.rightWeaponCircleAttack = Part("Right Sweep", orc.transform, 1.4f, -0.4f, 1).GetComponent<Fighter>();
 		orc.leftWeaponCircleAttack = Part("Left Sweep", orc.transform, -1.4f, -0.4f, 1).GetComponent<Fighter>();
-		orc.obstaclePrefab = Prefabs.Thing("Boulder", 0.6f, 0.6f);
 		return orc.gameObject;
 	}
 

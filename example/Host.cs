@@ -161,9 +161,4 @@ public static class Host
 		talky.initialSound = Sound(name + " voice");
 		return talky;
 	}
-
-	public static T[] List<T>(params T[] items)
-	{
-		return items;
-	}
 }
