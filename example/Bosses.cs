@@ -1,6 +1,6 @@
-// The bosses, one per boss script in src/, each holding the parts its script uses. Engine
-// animations are not built: where a script's attack waits for a field an animation would set
-// (shouldEmitSpores, shootAFireball, ...), that field is the way in.
+// The bosses, one per boss script in src/, each holding the parts its script uses. Where a
+// script's attack waits for a field that its animation sets (shouldEmitSpores, shootAFireball, ...),
+// the boss's animator has the clip: started by the trigger the script fires, setting those fields.
 using UnityEngine;
 
 public static class Bosses
@@ -16,6 +16,12 @@ public static class Bosses
 		main.invulnerabilityPeriod = 1;
 		main.gameObject.AddComponent<Animator>();
 		return main.gameObject.AddComponent<T>();
+	}
+
+	// A clip in which a hurt boss sends out more of its own (spores, ghosts) once.
+	static void HurtClip(GameObject boss, string field)
+	{
+		boss.GetComponent<Animator>().AddClip("Hurt", "gotHurt", 0.6f).Set(0.3f, field, true).Set(0.6f, field, false);
 	}
 
 	// A part of a boss that fights on its own (a leg, an arm, a head).
@@ -40,6 +46,7 @@ public static class Bosses
 		Fighter spore = Content.Enemy<MoverPatternStraight>("Spore", 1, 2);
 		spore.gameObject.AddComponent<LimitedLifeObject>().lifespan = 3;
 		crab.sporePrefab = spore.gameObject;
+		HurtClip(crab.gameObject, "shouldEmitSpores");
 		return crab.gameObject;
 	}
 
@@ -70,7 +77,19 @@ public static class Bosses
 		SpellCaster caster = statue.AddComponent<SpellCaster>();
 		caster.castingFighter = boss.jaw.GetComponent<Fighter>();
 		caster.spellPrefabs = new Spell[] { Content.Spell<SpellSpawnPatternForwardArc>("Statue Fire", Content.Projectile("Flame", Content.EnemyFaction), 3, 4) };
+		Animator animator = statue.GetComponent<Animator>();
+		animator.AddClip("Shoot", "attackShoot", 0.8f).Set(0, "shootReady", false).Set(0.4f, "shootAFireball", true)
+			.Set(0.6f, "shootAFireball", false).Set(0.8f, "shootReady", true);
+		SwingClip(animator, "Right");
+		SwingClip(animator, "Left");
 		return statue;
+	}
+
+	// An arm swing: the arm is not ready again until the swing is over, and burns while it swings.
+	static void SwingClip(Animator animator, string side)
+	{
+		animator.AddClip(side + "Swing", "attack" + side + "Arm", 1).Set(0, side.ToLower() + "SwingReady", false)
+			.Set(0.2f, side.ToLower() + "HandPoweredUp", true).Set(0.8f, side.ToLower() + "HandPoweredUp", false).Set(1, side.ToLower() + "SwingReady", true);
 	}
 
 	// A ghost that circles with ghosts of its own, more after each hurt.
@@ -87,17 +106,22 @@ public static class Bosses
 		ghost.ghostRadiusDelay = 1;
 		ghost.ghostRotateSpeed = 0.2f;
 		ghost.ghostCatchupSpeed = 5;
+		HurtClip(ghost.gameObject, "shouldEmitGhosts");
 		return ghost.gameObject;
 	}
 
-	// A toad that throws its frogs at the hero.
+	// A toad that shakes its frogs, then throws them at the hero. The frogs leave the toad's side as
+	// it wakes, to stand where the script puts them.
 	public static GameObject Frog()
 	{
 		FrogBoss toad = Body<FrogBoss>("Toad Lord", 2, 3, 0.4f, 1.2f);
 		toad.frogs = new Fighter[3];
+		AnimationClip attack = toad.GetComponent<Animator>().AddClip("Attack", "doAttack", 1.2f);
 		for (int i = 0; i < 3; i++)
 		{
 			toad.frogs[i] = Part("Frog " + i, toad.transform, -0.8f + 0.8f * i, -0.9f, 1).GetComponent<Fighter>();
+			toad.frogs[i].gameObject.AddComponent<TimedChangeParent>().timeUntilChange = 0;
+			attack.Set(0, "shouldShakeFrog" + i, true).Set(0.6f, "shouldShakeFrog" + i, false).Set(0.6f, "shouldThrowFrog" + i, true).Set(1.2f, "shouldThrowFrog" + i, false);
 		}
 		return toad.gameObject;
 	}
@@ -110,6 +134,9 @@ public static class Bosses
 		orc.leftWeapon = Part("Left Club", orc.transform, -0.9f, 0, 1).GetComponent<Fighter>();
 		orc.rightWeaponCircleAttack = Part("Right Sweep", orc.transform, 1.4f, -0.4f, 1).GetComponent<Fighter>();
 		orc.leftWeaponCircleAttack = Part("Left Sweep", orc.transform, -1.4f, -0.4f, 1).GetComponent<Fighter>();
+		Animator animator = orc.GetComponent<Animator>();
+		animator.AddClip("Jump", "doJump", 0.8f).Set(0.5f, "shouldShakeStopPads", true).Set(0.7f, "shouldShakeStopPads", false);
+		animator.AddClip("Attack", "doAttack", 1.2f, "Jump").Set(0.2f, "isAttacking", true).Set(1, "isAttacking", false);
 		return orc.gameObject;
 	}
 

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's player loop and scene loading (not the engine): Awake on
-// creation, Start before the first Update, Update each frame, the 2D physics messages, Destroy at
-// the end of the frame and Application.LoadLevel. The host side (Engine.RegisterScene, LoadScene,
-// Step, Prefab, Reset) is what the example program and the tests drive in place of Unity.
+// creation, Start before the first Update, Update each frame, then the animators, the 2D physics
+// messages, Destroy at the end of the frame and Application.LoadLevel. The host side
+// (Engine.RegisterScene, LoadScene, Step, Prefab, Reset) is what the example program and the
+// tests drive in place of Unity.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -76,6 +77,9 @@ namespace UnityEngine
 			}
 			foreach (Component c in behaviours)
 				if (Runs(c) && c.started) Send(c, "Update");
+			foreach (GameObject g in SceneObjects())
+				foreach (Animator a in g.GetComponents<Animator>())
+					if (Runs(a)) a.Animate(Time.deltaTime);
 			Physics2D.Simulate();
 			FlushDestroyed();
 			if (pendingScene != null) LoadScene(pendingScene);

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's rendering, camera, text and audio components (not a renderer):
 // sprites are blank placeholders with a size, renderers report their bounds, an orthographic
 // camera maps screen points to the world, audio sources play silent clips for the clip's length,
-// and Animator and ParticleSystem keep the values they are given.
+// ParticleSystem keeps the values it is given, and Animator plays the clips the host gives it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -177,17 +177,92 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing && (loop || Time.time - startTime < clip.length); } }
 	}
 
+	// An animation clip as the host gives it: the trigger that starts it (at rest, or as the clip named
+	// in after ends), its length, and the script fields it sets at times into it, as curves would.
+	public class AnimationClip
+	{
+		public readonly string name, trigger, after;
+		public readonly float length;
+		internal readonly List<KeyValuePair<float, KeyValuePair<string, object>>> keys = new List<KeyValuePair<float, KeyValuePair<string, object>>>();
+
+		internal AnimationClip(string name, string trigger, float length, string after)
+		{
+			this.name = name;
+			this.trigger = trigger;
+			this.length = length;
+			this.after = after;
+		}
+
+		// Sets the public field of that name, on the animator's object, to the value at the time given.
+		public AnimationClip Set(float time, string field, object value)
+		{
+			int i = keys.FindLastIndex(k => k.Key <= time) + 1;
+			keys.Insert(i, new KeyValuePair<float, KeyValuePair<string, object>>(time, new KeyValuePair<string, object>(field, value)));
+			return this;
+		}
+	}
+
+	// Keeps the values it is given; a trigger stays set until a clip it starts takes it, as in Unity.
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		public float speed = 1;
+		List<AnimationClip> clips = new List<AnimationClip>();
+		AnimationClip playing;
+		float clipTime;
+		int nextKey;
 
 		public void SetBool(string name, bool value) { values[name] = value; }
 		public void SetFloat(string name, float value) { values[name] = value; }
 		public void SetTrigger(string name) { values[name] = true; }
 
-		// Host side: the last value given under a name (a trigger reads true once set).
-		public object GetValue(string name) { object v; return values.TryGetValue(name, out v) ? v : null; }
+		// Host side: a clip of this animator (a copy of the object shares its clips).
+		public AnimationClip AddClip(string name, string trigger, float length, string after = null)
+		{
+			AnimationClip clip = new AnimationClip(name, trigger, length, after);
+			clips.Add(clip);
+			return clip;
+		}
+
+		// Run by the engine after each frame's updates: plays on, or starts the clip a set trigger calls for.
+		internal void Animate(float deltaTime)
+		{
+			string state = null;
+			if (playing != null)
+			{
+				clipTime += deltaTime * speed;
+				ApplyKeys();
+				if (clipTime < playing.length) return;
+				state = playing.name;
+				playing = null;
+			}
+			foreach (AnimationClip clip in clips)
+			{
+				object set;
+				if (clip.after == state && values.TryGetValue(clip.trigger, out set) && Equals(set, true))
+				{
+					values[clip.trigger] = false;
+					playing = clip;
+					clipTime = 0;
+					nextKey = 0;
+					ApplyKeys();
+					return;
+				}
+			}
+		}
+
+		void ApplyKeys()
+		{
+			for (; nextKey < playing.keys.Count && playing.keys[nextKey].Key <= clipTime; nextKey++)
+			{
+				KeyValuePair<string, object> key = playing.keys[nextKey].Value;
+				foreach (Component c in GetComponents<Component>())
+				{
+					System.Reflection.FieldInfo field = c.GetType().GetField(key.Key);
+					if (field != null) field.SetValue(c, key.Value);
+				}
+			}
+		}
 	}
 
 	public enum ParticleSystemSimulationSpace { Local, World }

@@ -11,39 +11,40 @@ public class BossFightTests
 		Assert.Empty(Engine.errors);
 	}
 
+	// The attacks below wait for fields that the boss's animation clip sets after a trigger of its own script.
+
 	[Fact]
-	public void TheCrabKingEmitsSpores()
+	public void TheCrabKingEmitsSporesWhenHurt()
 	{
 		GamePlay.StartAtBoss(0, 0, 2);
 		CrabBoss crab = GameObject.Find("Crab King(Clone)").GetComponent<CrabBoss>();
-		crab.shouldEmitSpores = true;
-		Host.Frames(2);
+		Host.Wait(1);
+		Assert.Equal(0, GamePlay.Count("Spore(Clone)"));
+		GamePlay.StrikeUntil(crab.gameObject, () => GamePlay.Count("Spore(Clone)") > 0);
 		Assert.Equal(4, GamePlay.Count("Spore(Clone)"));
 		GamePlay.DefeatBoss(crab.gameObject, crab.gameObject);
 		AssertLevelWon(0);
 	}
 
 	[Fact]
-	public void TheStatueBreathesFire()
+	public void TheStatueBreathesFireAtAHeroBelowIt()
 	{
 		GamePlay.StartAtBoss(1, 1, 2);
 		StatueBoss statue = GameObject.Find("Stone Statue(Clone)").GetComponent<StatueBoss>();
-		statue.shootAFireball = true;
-		Host.Frames(2);
+		GamePlay.WaitUntil(() => GamePlay.Count("Flame(Clone)") > 0, 5);
 		Assert.True(GamePlay.Count("Flame(Clone)") >= 3);
+		Assert.False(statue.shootReady);
 		GamePlay.DefeatBoss(statue.gameObject, statue.head);
 		AssertLevelWon(1);
 	}
 
 	[Fact]
-	public void TheGhostQueenCallsMoreGhosts()
+	public void TheGhostQueenCallsMoreGhostsWhenHurt()
 	{
 		GamePlay.StartAtBoss(2, 1, 3);
 		GhostBoss ghost = GameObject.Find("Ghost Queen(Clone)").GetComponent<GhostBoss>();
-		Host.Frames(2);
 		Assert.Equal(2, GamePlay.Count("Haunt(Clone)"));
-		ghost.shouldEmitGhosts = true;
-		Host.Frames(2);
+		GamePlay.StrikeUntil(ghost.gameObject, () => GamePlay.Count("Wraith(Clone)") > 0);
 		Assert.Equal(3, GamePlay.Count("Haunt(Clone)"));
 		Assert.Equal(1, GamePlay.Count("Wraith(Clone)"));
 		GamePlay.DefeatBoss(ghost.gameObject, ghost.gameObject);
@@ -51,33 +52,34 @@ public class BossFightTests
 	}
 
 	[Fact]
-	public void TheToadLordThrowsAFrogAtTheHero()
+	public void TheToadLordShakesThenThrowsAFrogAtTheHeroWhileTheOthersWaitInTheCorners()
 	{
 		PlayerFighter hero = GamePlay.StartAtBoss(3, 1, 3);
 		FrogBoss toad = GameObject.Find("Toad Lord(Clone)").GetComponent<FrogBoss>();
-		toad.GetComponent<Mover>().movementEnabled = false;
-		toad.shouldShakeFrog0 = true;
-		Host.Frames(10);
 		Transform frog = toad.frogs[0].transform;
+		GamePlay.WaitUntil(() => toad.shouldShakeFrog0, 5);
+		GamePlay.WaitUntil(() => toad.shouldThrowFrog0, 1);
 		float before = (frog.position - hero.transform.position).magnitude;
-		toad.shouldShakeFrog0 = false;
-		toad.shouldThrowFrog0 = true;
 		Host.Wait(0.5f);
 		Assert.True((frog.position - hero.transform.position).magnitude < before - 0.5f);
+		Vector3 corner = World.GetInstance().GetPlayableMinPosition() + new Vector3(toad.waitingFrogPositionBuffer, 0, 0);
+		Assert.Equal(corner.x, toad.frogs[1].transform.position.x, 1);
+		Assert.Equal(World.GetInstance().GetPlayableMaxPosition().y - toad.waitingFrogPositionBuffer, toad.frogs[1].transform.position.y, 1);
 		GamePlay.DefeatBoss(toad.gameObject, toad.gameObject);
 		AssertLevelWon(3);
 	}
 
 	[Fact]
-	public void TheOrcChiefPullsTheStopPadsAndFlingsTheHero()
+	public void TheOrcChiefJumpsShakesAndPullsTheStopPadsFlingingTheHereThenSwings()
 	{
 		PlayerFighter hero = GamePlay.StartAtBoss(4, 1, 3);
 		OrcBoss orc = GameObject.Find("Orc Chief(Clone)").GetComponent<OrcBoss>();
 		Assert.False(hero.GetComponent<Mover>().movementEnabled);
-		orc.shouldShakeStopPads = true;
-		Host.Wait(0.5f);
+		GamePlay.WaitUntil(() => hero.GetComponent<Mover>().movementEnabled, 5);
 		Assert.True(hero.GetComponent<Mover>().movementEnabled);
-		orc.shouldShakeStopPads = false;
+		GamePlay.WaitUntil(() => orc.isAttacking, 2);
+		Host.Frames(1);
+		Assert.True(orc.rightWeaponCircleAttack.gameObject.activeSelf);
 		GamePlay.DefeatBoss(orc.gameObject, orc.gameObject);
 		AssertLevelWon(4);
 	}

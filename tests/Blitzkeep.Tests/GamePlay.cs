@@ -34,15 +34,21 @@ public static class GamePlay
 	// A hero strong enough flings at the boss's weak spot until the boss falls and the level ends.
 	public static void DefeatBoss(GameObject boss, GameObject weakSpot)
 	{
+		StrikeUntil(weakSpot, () => boss == null);
+		WaitUntil(() => Engine.sceneName != "Game", 6);
+	}
+
+	// A hero strong enough flings at the boss's weak spot, again from each stop pad it lands on, until done.
+	public static void StrikeUntil(GameObject weakSpot, System.Func<bool> done)
+	{
 		Game.GetInstance().GetPlayerFighter().SetPower(1000);
-		for (int fling = 0; fling < 8 && boss != null; fling++)
+		for (int fling = 0; fling < 8 && !done(); fling++)
 		{
 			WaitUntil(() => Game.GetInstance().player.CanFling(), 4);
 			Vector3 at = weakSpot.transform.position - World.GetInstance().GetCurrentRoom().transform.position;
 			FlingTowards(at.x, at.y);
-			WaitUntil(() => boss == null || Game.GetInstance().player.CanFling(), 4);
+			WaitUntil(() => done() || Game.GetInstance().player.CanFling(), 4);
 		}
-		WaitUntil(() => Engine.sceneName != "Game", 6);
 	}
 
 	public static int Count(string name)
