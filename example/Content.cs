@@ -184,6 +184,9 @@ public static class Content
 		return pad.AddComponent<StopPad>();
 	}
 
+	// Where a portal sends the hero, from the portal: the levels place portals so that it lies in the room.
+	public static readonly Vector2 PortalReach = new Vector2(1.5f, 1);
+
 	public static Teleporter Portal()
 	{
 		GameObject portal = Prefabs.Thing("Portal", 0.6f, 0.6f);
@@ -191,7 +194,7 @@ public static class Content
 		portal.GetComponent<CircleCollider2D>().isTrigger = true;
 		portal.AddComponent<SpriteAlphaCutoffAnimator>();
 		Teleporter teleporter = portal.AddComponent<Teleporter>();
-		teleporter.teleportTarget = Host.Picture("PortalExit", portal.transform, 1.5f, 2.5f, 0.6f, 0.6f).transform;
+		teleporter.teleportTarget = Host.Picture("PortalExit", portal.transform, PortalReach.x, PortalReach.y, 0.6f, 0.6f).transform;
 		return teleporter;
 	}
 
@@ -204,12 +207,11 @@ public static class Content
 		return zone.AddComponent<LevelObject>();
 	}
 
-	public static LevelObject MagnetTotem()
+	// A weak enemy that stands still and pulls the hero into a fight with it.
+	public static Fighter MagnetTotem()
 	{
-		GameObject totem = Prefabs.Thing("MagnetTotem", 0.4f, 0.4f);
-		MoverAttractor attractor = totem.AddComponent<MoverAttractor>();
-		attractor.radius = 1;
-		attractor.avoidAttractingMyFaction = false;
-		return totem.AddComponent<LevelObject>();
+		Fighter totem = Enemy<MoverPatternStraight>("MagnetTotem", 1, 0);
+		totem.gameObject.AddComponent<MoverAttractor>();
+		return totem;
 	}
 }

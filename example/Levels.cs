@@ -27,7 +27,7 @@ public static class Levels
 			Content.Spell<SpellSpawnPatternForward>("Wind Scroll", fire, 1, 2).gameObject,
 			Content.Spell<SpellSpawnPatternForwardArc>("Arc Scroll", fire, 2, 4).gameObject,
 			Content.Spell<SpellSpawnPatternRandom>("Chaos Scroll", fire, 2, 4).gameObject,
-			Content.StopPad().gameObject, Content.Portal().gameObject, Content.SlowZone().gameObject, Content.MagnetTotem().gameObject,
+			Content.StopPad().gameObject, Content.SlowZone().gameObject, Content.MagnetTotem().gameObject,
 		};
 	}
 
@@ -73,7 +73,16 @@ public static class Levels
 			Group(level, "coins", 2, 0.3f, 1, 0, 0, Content.Coin("Coin", 1).gameObject, Content.Coin("Gem", 5).gameObject),
 			Group(level, "consumables", 3, 0.1f, 0.4f, 0, 0, consumables),
 			Group(level, "stopPads", 4, 0, 0, 0, 0, Content.StopPad().gameObject),
+			Portals(level),
 		};
+	}
+
+	// Portals, kept far enough from the room's top and east side that the place each sends the hero to lies in the room.
+	static LevelSpawnGroup Portals(Transform level)
+	{
+		LevelSpawnGroup portals = Group(level, "portals", 5, 0, 0.2f, 0, 0, Content.Portal().gameObject);
+		portals.maxSpawnBuffer += Content.PortalReach;
+		return portals;
 	}
 
 	// The tutorial: a room a lesson (swipe, boost, experience, items, the timer), then the Cactus King.
@@ -105,6 +114,7 @@ public static class Levels
 		Place(Lesson(Content.Beetle(), 6), items.entityContainer, 0.5f, 0.7f);
 		itemLesson.addedItem = Instantiate(Prefabs.gear[2], items.entityContainer, 0.5f, 0.3f);
 		itemLesson.itemExplosion = Instantiate(Prefabs.Explosion("Item Puff", 4), items.entityContainer, 0.5f, 0.3f);
+		itemLesson.itemExplosion.GetComponent<LimitedLifeObject>().beginCountdown = false;
 		itemLesson.handIndicator = Host.Picture("HandHint", items.transform, 0, -2, 0.5f, 0.5f).gameObject;
 
 		PrefabRoom timer = Lesson<TutorialControllerTimer>("Timer Lesson", "Mind the clock! When it runs out,\nthe darkness comes.", 0.5f);
@@ -228,6 +238,7 @@ public static class Levels
 		room.entityContainer = Host.Make("Entity Container", room.transform, 0, 0).transform;
 		Place(Content.StopPad().gameObject, room.entityContainer, 0.5f, 0.55f);
 		Place(Content.Portal().gameObject, room.entityContainer, 0.15f, 0.2f);
+		Place(Content.MagnetTotem().gameObject, room.entityContainer, 0.8f, 0.75f);
 		return room;
 	}
 

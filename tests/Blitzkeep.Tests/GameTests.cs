@@ -53,8 +53,8 @@ public class GameTests
 		Assert.True(mover.GetVelocity().x > 0);
 
 		GamePlay.WaitUntil(() => !booster.IsBoosting(), 2);
-		float heading = mover.GetVelocity().x;
-		GamePlay.WaitUntil(() => mover.GetVelocity().x * heading < 0, 3);
+		float heading = mover.GetVelocity().y;
+		GamePlay.WaitUntil(() => mover.GetVelocity().y * heading < 0, 3);
 		Host.Tap(270, 480);
 		Assert.True(booster.IsBoosting());
 		Assert.Empty(Engine.errors);

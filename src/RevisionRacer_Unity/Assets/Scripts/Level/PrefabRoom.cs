@@ -99,8 +99,8 @@ public class PrefabRoom : Room {
 	protected virtual void RepositionElements() {
 		//go through all the children and reposition them to be based on our current player region instead of the 16:9 minimum region
 		Vector2 spawnedSize = spawnedMax - spawnedMin;
-		Vector2 targetMin = (Vector2) World.GetInstance().GetPlayableMinPosition();
-		Vector2 targetMax = (Vector2) World.GetInstance().GetPlayableMaxPosition();
+		Vector2 targetMin = (Vector2) (World.GetInstance().GetPlayableMinPosition() - transform.position);
+		Vector2 targetMax = (Vector2) (World.GetInstance().GetPlayableMaxPosition() - transform.position);
 		Vector2 targetSize = targetMax - targetMin;
 
 		for (int i = 0; i < entityContainer.childCount; ++i) {
