@@ -42,17 +42,29 @@ public static class Host
 		Frames(2);
 	}
 
-	// Taps the active object of that name where it shows on the screen.
+	// Taps the first active object of that name that shows on the screen, where it shows.
 	public static bool Tap(string name)
 	{
-		GameObject target = GameObject.Find(name);
-		if (target == null)
+		foreach (GameObject g in Engine.SceneObjects())
 		{
-			return false;
+			Vector3 p = ScreenPosition(g);
+			if (g.name == name && OnScreen(p))
+			{
+				Tap(p.x, p.y);
+				return true;
+			}
 		}
-		Vector3 p = ScreenPosition(target);
-		Tap(p.x, p.y);
-		return true;
+		return false;
+	}
+
+	// Presses at a point, holds the press for the time given, and lets go.
+	public static void Hold(float x, float y, float seconds)
+	{
+		Input.SetMouse(x, y);
+		Input.SetButton(0, true);
+		Wait(seconds);
+		Input.SetButton(0, false);
+		Frames(2);
 	}
 
 	// Presses at the first point, moves to the second over a few frames, and lets go.
@@ -76,6 +88,11 @@ public static class Host
 		return Camera.main.WorldToScreenPoint(g.transform.position);
 	}
 
+	static bool OnScreen(Vector3 p)
+	{
+		return p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height;
+	}
+
 	// The scene's name, the text it shows and the objects on screen that can be touched, with where.
 	public static string Show()
 	{
@@ -93,7 +110,7 @@ public static class Host
 			if (g.GetComponent<Collider>() != null || g.GetComponent<Collider2D>() != null)
 			{
 				Vector3 p = ScreenPosition(g);
-				if (p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height)
+				if (!OnScreen(p))
 				{
 					continue;
 				}

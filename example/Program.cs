@@ -1,5 +1,5 @@
 // Starts Blitzkeep at "Landing" (or the scene named on the command line) and plays it from the
-// commands typed in: tap X Y, tap NAME, drag X1 Y1 X2 Y2, wait SECONDS, show, quit.
+// commands typed in: tap X Y, tap NAME, drag X1 Y1 X2 Y2, hold X Y SECONDS, wait SECONDS, show, quit.
 // --development runs it as a development build (Globals.IS_PRODUCTION_BUILD off: debug buttons).
 using System;
 using System.Globalization;
@@ -67,9 +67,13 @@ public static class Program
 			{
 				Host.Drag(numbers[0], numbers[1], numbers[2], numbers[3]);
 			}
+			else if (command == "hold" && words.Length == 4 && allNumbers)
+			{
+				Host.Hold(numbers[0], numbers[1], numbers[2]);
+			}
 			else
 			{
-				Console.WriteLine("Commands: tap X Y | tap NAME | drag X1 Y1 X2 Y2 | wait SECONDS | show | quit");
+				Console.WriteLine("Commands: tap X Y | tap NAME | drag X1 Y1 X2 Y2 | hold X Y SECONDS | wait SECONDS | show | quit");
 			}
 		}
 	}

@@ -55,20 +55,22 @@ public static class Scenes
 		gui.cloudYsPerLevel = new float[] { 0.5f, 2.8f, 5.2f, 7.6f, 10, 14 };
 		gui.clouds = Host.Picture("Clouds", map, 0.5f, 0.5f, 6, 4).gameObject;
 
+		// The stops keep between the button columns at the sides; the bridge is the stop past the last level.
 		LevelSelectInteractable[] stops = {
-			Stop("Shop", map, -1.5f, -9, Globals.LEVEL_INDEX_SHOP, 0, "Hero Hall"),
-			Stop("Tutorial", map, 1.2f, -7.2f, Globals.LEVEL_INDEX_TUTORIAL, 0, "Tutorial"),
-			Stop("Level1", map, -1.2f, -5.2f, 0, 0, "Puddland"),
-			Stop("Trinkets", map, 1.5f, -3.2f, Globals.LEVEL_INDEX_SHOP, 1, "Trinket Cart"),
-			Stop("Level2", map, -1.2f, -1.2f, 1, 0, "Archeologia"),
-			Stop("Level3", map, 1.2f, 1, 2, 0, "Spookane"),
-			Stop("Level4", map, -1.2f, 3.4f, 3, 0, "Amphibia"),
-			Stop("Level5", map, 1.2f, 5.8f, 4, 0, "Impopolis"),
+			Stop("Shop", map, -1.1f, -9, Globals.LEVEL_INDEX_SHOP, 0, "Hero Hall"),
+			Stop("Tutorial", map, 1, -7.2f, Globals.LEVEL_INDEX_TUTORIAL, 0, "Tutorial"),
+			Stop("Level1", map, -1, -5.2f, 0, 0, "Puddland"),
+			Stop("Trinkets", map, 1.1f, -3.2f, Globals.LEVEL_INDEX_SHOP, 1, "Trinket Cart"),
+			Stop("Level2", map, -1, -1.2f, 1, 0, "Archeologia"),
+			Stop("Level3", map, 1, 1, 2, 0, "Spookane"),
+			Stop("Level4", map, -1, 3.4f, 3, 0, "Amphibia"),
+			Stop("Level5", map, 1, 5.8f, 4, 0, "Impopolis"),
+			Stop("Bridge", map, -1, 7.4f, 5, 0, "The Bridge"),
 			Stop("Abyss", map, 0, 8.6f, Globals.LEVEL_INDEX_ENDLESS, 0, "The Abyss"),
 		};
 		gui.tutorialButton = stops[1];
 		gui.shopButton = stops[0];
-		gui.endlessModeButton = stops[8];
+		gui.endlessModeButton = stops[9];
 		gui.playerPathMover = Host.Picture("Hero", map, 0, -11, 0.5f, 0.5f).gameObject.AddComponent<LevelSelectPathMover>();
 		gui.playerPathMover.transform.localPosition = new Vector3(0, -11, -0.5f);
 		gui.playerPathMover.path = new LevelSelectMovementPathNode[stops.Length];
@@ -77,16 +79,17 @@ public static class Scenes
 			gui.playerPathMover.path[i] = stops[i].GetComponent<LevelSelectMovementPathNode>();
 		}
 
-		gui.creditsButton = Host.Button("Credits", null, -1.9f, 4.6f, "Credits", 1.6f, 0.6f);
-		gui.optionsButton = Host.Button("Options", null, 0, 4.6f, "Options", 1.6f, 0.6f);
-		gui.leaderboardButton = Host.Button("Leaderboard", null, 1.9f, 4.6f, "Scores", 1.6f, 0.6f);
-		gui.leaderboardCover = Host.Button("LeaderboardCover", null, 1.9f, 4.6f, "Sign in", 1.6f, 0.6f);
-		gui.leaderboardCover.transform.localPosition = new Vector3(1.9f, 4.6f, -2);
-		gui.galdaBexButton = Host.Button("GaldaBex", null, -1.9f, 3.9f, "GaldaBex", 1.6f, 0.6f);
-		gui.twitterButton = Host.Button("Twitter", null, 0, 3.9f, "Twitter", 1.6f, 0.6f);
-		gui.facebookButton = Host.Button("Facebook", null, 1.9f, 3.9f, "Facebook", 1.6f, 0.6f);
-		gui.bossTestButton = Host.Button("BossTest", null, -1.9f, 3.2f, "Boss test", 1.6f, 0.6f);
-		gui.unlockLevelsButton = Host.Button("UnlockLevels", null, 1.9f, 3.2f, "Unlock all", 1.6f, 0.6f);
+		// The menu buttons down the left side of the view and the links down the right, clear of the stops.
+		gui.creditsButton = Host.Button("Credits", null, -2.3f, 4.6f, "Credits", 1, 0.5f);
+		gui.optionsButton = Host.Button("Options", null, -2.3f, 4, "Options", 1, 0.5f);
+		gui.leaderboardButton = Host.Button("Leaderboard", null, -2.3f, 3.4f, "Scores", 1, 0.5f);
+		gui.leaderboardCover = Host.Button("LeaderboardCover", null, -2.3f, 3.4f, "Sign in", 1, 0.5f);
+		gui.leaderboardCover.transform.localPosition = new Vector3(-2.3f, 3.4f, -2);
+		gui.galdaBexButton = Host.Button("GaldaBex", null, 2.3f, 4.6f, "GaldaBex", 1, 0.5f);
+		gui.twitterButton = Host.Button("Twitter", null, 2.3f, 4, "Twitter", 1, 0.5f);
+		gui.facebookButton = Host.Button("Facebook", null, 2.3f, 3.4f, "Facebook", 1, 0.5f);
+		gui.bossTestButton = Host.Button("BossTest", null, -2.3f, 2.8f, "Boss test", 1, 0.5f);
+		gui.unlockLevelsButton = Host.Button("UnlockLevels", null, 2.3f, 2.8f, "Unlock all", 1, 0.5f);
 
 		gui.shadowQuad = Host.Make("ShadowQuad", null, 0, 0, 5);
 		gui.shadowQuad.AddComponent<Renderer>();

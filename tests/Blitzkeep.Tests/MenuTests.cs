@@ -110,14 +110,26 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void WithEveryLevelBeatenTheHeroWalksToTheBridgeWhichIsOut()
+	{
+		Play.From("Landing", () => Play.BeatLevels(5));
+		string shown = Play.Output(() => Host.Tap("TapToPlay"));
+		Assert.DoesNotContain("Couldn't find path node", shown);
+		Host.Wait(1);
+		GameObject bridge = GameObject.Find("Bridge");
+		Assert.Equal(bridge.transform.position.x, GameObject.Find("Hero").transform.position.x, 2);
+		Assert.Equal(bridge.transform.position.y, GameObject.Find("Hero").transform.position.y, 2);
+		Host.Tap("Bridge");
+		Host.Wait(2);
+		Assert.Equal(Strings.Get("levelSelect/selectBridgeLevel"), Play.Text("Talk"));
+		Host.Tap("Bridge");
+		Assert.Equal(Globals.LEVEL_SELECT_SCENE, Engine.sceneName);
+	}
+
+	[Fact]
 	public void WithTwoLevelsBeatenTheLevelSelectAsksOnceForARating()
 	{
-		Play.From("Landing", () =>
-		{
-			SaveSystem.SetTutorialWasFinished(true);
-			SaveSystem.SetXPAtLevel(0, 10, false);
-			SaveSystem.SetXPAtLevel(1, 10, false);
-		});
+		Play.From("Landing", () => Play.BeatLevels(2));
 		MobileNativeRateUs.answer = MNDialogResult.RATED;
 		string firstVisit = Play.Output(() => Host.Tap("TapToPlay"));
 		Assert.Contains("Like BlitzKeep?", firstVisit);

@@ -28,7 +28,7 @@ public class ModeTests
 	[Fact]
 	public void TheAbyssMakesHarderRoomsAsTheHeroGoesAndSavesTheScoreOnDeath()
 	{
-		Play.From("Landing");
+		Play.From("Landing", () => Play.BeatLevels(4));
 		Host.Tap("TapToPlay");
 		Host.Tap("Abyss");
 		Host.Tap("Abyss");

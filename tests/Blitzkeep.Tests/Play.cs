@@ -19,6 +19,16 @@ public static class Play
 		Host.Start(scene, file);
 	}
 
+	// Progress saved as a player's who finished the tutorial and beat the first levels.
+	public static void BeatLevels(int count)
+	{
+		SaveSystem.SetTutorialWasFinished(true);
+		for (int i = 0; i < count; i++)
+		{
+			SaveSystem.SetXPAtLevel(i, 10, false);
+		}
+	}
+
 	public static string Text(string name)
 	{
 		return GameObject.Find(name).GetComponent<TextMesh>().text;
