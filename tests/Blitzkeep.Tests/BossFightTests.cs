@@ -16,7 +16,7 @@ public class BossFightTests
 	[Fact]
 	public void TheCrabKingEmitsSporesWhenHurt()
 	{
-		GamePlay.StartAtBoss(0, 0, 2);
+		GamePlay.StartInRoom(0, 0, 2);
 		CrabBoss crab = GameObject.Find("Crab King(Clone)").GetComponent<CrabBoss>();
 		Host.Wait(1);
 		Assert.Equal(0, GamePlay.Count("Spore(Clone)"));
@@ -29,7 +29,7 @@ public class BossFightTests
 	[Fact]
 	public void TheStatueBreathesFireAtAHeroBelowIt()
 	{
-		GamePlay.StartAtBoss(1, 1, 2);
+		GamePlay.StartInRoom(1, 1, 2);
 		StatueBoss statue = GameObject.Find("Stone Statue(Clone)").GetComponent<StatueBoss>();
 		GamePlay.WaitUntil(() => GamePlay.Count("Flame(Clone)") > 0, 5);
 		Assert.True(GamePlay.Count("Flame(Clone)") >= 3);
@@ -41,7 +41,7 @@ public class BossFightTests
 	[Fact]
 	public void TheGhostQueenCallsMoreGhostsWhenHurt()
 	{
-		GamePlay.StartAtBoss(2, 1, 3);
+		GamePlay.StartInRoom(2, 1, 3);
 		GhostBoss ghost = GameObject.Find("Ghost Queen(Clone)").GetComponent<GhostBoss>();
 		Assert.Equal(2, GamePlay.Count("Haunt(Clone)"));
 		GamePlay.StrikeUntil(ghost.gameObject, () => GamePlay.Count("Wraith(Clone)") > 0);
@@ -54,7 +54,7 @@ public class BossFightTests
 	[Fact]
 	public void TheToadLordShakesThenThrowsAFrogAtTheHeroWhileTheOthersWaitInTheCorners()
 	{
-		PlayerFighter hero = GamePlay.StartAtBoss(3, 1, 3);
+		PlayerFighter hero = GamePlay.StartInRoom(3, 1, 3);
 		FrogBoss toad = GameObject.Find("Toad Lord(Clone)").GetComponent<FrogBoss>();
 		Transform frog = toad.frogs[0].transform;
 		GamePlay.WaitUntil(() => toad.shouldShakeFrog0, 5);
@@ -72,7 +72,7 @@ public class BossFightTests
 	[Fact]
 	public void TheOrcChiefJumpsShakesAndPullsTheStopPadsFlingingTheHereThenSwings()
 	{
-		PlayerFighter hero = GamePlay.StartAtBoss(4, 1, 3);
+		PlayerFighter hero = GamePlay.StartInRoom(4, 1, 3);
 		OrcBoss orc = GameObject.Find("Orc Chief(Clone)").GetComponent<OrcBoss>();
 		Assert.False(hero.GetComponent<Mover>().movementEnabled);
 		GamePlay.WaitUntil(() => hero.GetComponent<Mover>().movementEnabled, 5);
@@ -87,7 +87,7 @@ public class BossFightTests
 	[Fact]
 	public void TheSkeletonKingSwingsItsSwords()
 	{
-		GamePlay.StartAtBoss(Globals.LEVEL_INDEX_BOSS_FIGHT, 0, 1);
+		GamePlay.StartInRoom(Globals.LEVEL_INDEX_BOSS_FIGHT, 0, 1);
 		SkeletonKingBoss king = GameObject.Find("Skeleton King(Clone)").GetComponent<SkeletonKingBoss>();
 		king.maxSwingDistance = 20;
 		GamePlay.WaitUntil(() => king.leftArm.transform.localRotation.eulerAngles.z != 0 || king.rightArm.transform.localRotation.eulerAngles.z != 0, 3);
@@ -99,7 +99,7 @@ public class BossFightTests
 	[Fact]
 	public void TheCactusKingHurriesWhenHitAndItsFallFinishesTheTutorial()
 	{
-		GamePlay.StartAtBoss(Globals.LEVEL_INDEX_TUTORIAL, 0, 5);
+		GamePlay.StartInRoom(Globals.LEVEL_INDEX_TUTORIAL, 0, 5);
 		GameObject cactus = GameObject.Find("Cactus King(Clone)");
 		Mover mover = cactus.GetComponent<Mover>();
 		float speed = mover.speed;

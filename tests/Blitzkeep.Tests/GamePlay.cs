@@ -16,8 +16,8 @@ public static class GamePlay
 		return Game.GetInstance().GetPlayerFighter();
 	}
 
-	// Starts a level where the save says the hero reached its boss room (x, y) from below.
-	public static PlayerFighter StartAtBoss(int levelIndex, int x, int y)
+	// Starts a level where the save says the hero reached room (x, y) from below (a boss room, a lesson).
+	public static PlayerFighter StartInRoom(int levelIndex, int x, int y)
 	{
 		Play.From("Landing", () =>
 		{

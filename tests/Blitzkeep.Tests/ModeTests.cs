@@ -26,6 +26,45 @@ public class ModeTests
 	}
 
 	[Fact]
+	public void EachLessonPlacesItsFoesInItsOwnRoom()
+	{
+		string[][] placed = { new[] { "Slime(Clone)", "Bat(Clone)" }, new[] { "Beetle(Clone)" }, new[] { "Golem(Clone)" } };
+		for (int lesson = 0; lesson < placed.Length; lesson++)
+		{
+			GamePlay.StartInRoom(Globals.LEVEL_INDEX_TUTORIAL, 0, 2 + lesson);
+			foreach (string name in placed[lesson])
+			{
+				AssertInRoom(GameObject.Find(name));
+			}
+		}
+	}
+
+	static void AssertInRoom(GameObject placed)
+	{
+		Vector3 min = World.GetInstance().GetPlayableMinPosition(), max = World.GetInstance().GetPlayableMaxPosition(), at = placed.transform.position;
+		Assert.True(at.x > min.x && at.y > min.y && at.x < max.x && at.y < max.y, placed.name + " at " + at);
+	}
+
+	[Fact]
+	public void ADeathInTheItemsLessonHandsOverTheAxeAndTheHeroFliesAgain()
+	{
+		GamePlay.StartInRoom(Globals.LEVEL_INDEX_TUTORIAL, 0, 3);
+		GamePlay.FlingTowards(-2, -4);
+		World.GetInstance().GetCurrentRoom().SetTimeRemaining(0.1f);
+		GamePlay.WaitUntil(() => !Game.GetInstance().PlayerIsAlive(), 3);
+		Host.Wait(1.5f);
+		Assert.Equal("Told ye! Ye need a weapon for that one.", Play.Text("Codger"));
+		Host.Tap(270, 300);
+		Host.Wait(3);
+		GameObject axe = GameObject.Find("OriginalTutorialController0,3").GetComponent<TutorialControllerItems>().addedItem;
+		Assert.True(axe.activeInHierarchy);
+		AssertInRoom(axe);
+		GamePlay.FlingTowards(0, 0);
+		Assert.True(Game.GetInstance().player.movementEnabled);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void TheAbyssMakesHarderRoomsAsTheHeroGoesAndSavesTheScoreOnDeath()
 	{
 		Play.From("Landing", () => Play.BeatLevels(4));
