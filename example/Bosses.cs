@@ -88,8 +88,9 @@ public static class Bosses
 	// An arm swing: the arm is not ready again until the swing is over, and burns while it swings.
 	static void SwingClip(Animator animator, string side)
 	{
-		animator.AddClip(side + "Swing", "attack" + side + "Arm", 1).Set(0, side.ToLower() + "SwingReady", false)
-			.Set(0.2f, side.ToLower() + "HandPoweredUp", true).Set(0.8f, side.ToLower() + "HandPoweredUp", false).Set(1, side.ToLower() + "SwingReady", true);
+		string arm = side.ToLower();
+		animator.AddClip(side + "Swing", "attack" + side + "Arm", 1).Set(0, arm + "SwingReady", false)
+			.Set(0.2f, arm + "HandPoweredUp", true).Set(0.8f, arm + "HandPoweredUp", false).Set(1, arm + "SwingReady", true);
 	}
 
 	// A ghost that circles with ghosts of its own, more after each hurt.
@@ -126,7 +127,8 @@ public static class Bosses
 		return toad.gameObject;
 	}
 
-	// An orc that swings two weapons and drags the stop pads to itself.
+	// An orc that swings two weapons and drags the stop pads to itself: it jumps, shaking the stop
+	// pads loose, and swings once the jump is over.
 	public static GameObject Orc()
 	{
 		OrcBoss orc = Body<OrcBoss>("Orc Chief", 3, 3, 0, 1.2f);
