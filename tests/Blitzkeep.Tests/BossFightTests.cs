@@ -70,7 +70,7 @@ public class BossFightTests
 	}
 
 	[Fact]
-	public void TheOrcChiefJumpsShakesAndPullsTheStopPadsFlingingTheHereThenSwings()
+	public void TheOrcChiefJumpsShakesAndPullsTheStopPadsFlingingTheHeroThenSwings()
 	{
 		PlayerFighter hero = GamePlay.StartInRoom(4, 1, 3);
 		OrcBoss orc = GameObject.Find("Orc Chief(Clone)").GetComponent<OrcBoss>();
