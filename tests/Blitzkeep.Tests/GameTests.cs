@@ -123,6 +123,22 @@ public class RoomTests
 	}
 
 	[Fact]
+	public void APortalSendsTheHeroToItsExitAndNotBackWithinItsDelay()
+	{
+		PlayerFighter hero = GamePlay.StartLevel1();
+		GamePlay.ClearRoom();
+		Teleporter portal = GamePlay.Put<Teleporter>(Content.Portal().gameObject, 0, 1);
+		GamePlay.FlingTowards(0, 1);
+		GamePlay.WaitUntil(() => (hero.transform.position - portal.teleportTarget.position).magnitude < 0.5f, 1);
+		Assert.False(portal.CanTeleport());
+
+		hero.transform.position = portal.transform.position;
+		Host.Frames(2);
+		Assert.InRange(hero.transform.position.x - portal.transform.position.x, -0.5f, 0.5f);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void WhenTheRoomsTimeRunsOutTheDarknessKillsTheHero()
 	{
 		PlayerFighter hero = GamePlay.StartLevel1();

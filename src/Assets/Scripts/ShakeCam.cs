@@ -35,7 +35,8 @@ public class ShakeCam : MonoBehaviour
 
 	public void Update()
 	{
-		if (shakeTimeRemaining <= 0)
+		// No time passes while the game is paused: the view holds still until play resumes.
+		if (shakeTimeRemaining <= 0 || Time.deltaTime <= 0)
 		{
 			return;
 		}

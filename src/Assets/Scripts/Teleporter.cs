@@ -57,6 +57,7 @@ public class Teleporter : LevelObject
 			if ( CanTeleport() )
 			{
 				player.transform.position = teleportTarget.transform.position;
+				lastTimeTeleported = Time.time;
 			}
 
 			hasTeleported = true;
