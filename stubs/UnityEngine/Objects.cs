@@ -197,7 +197,7 @@ namespace UnityEngine
 			return parentTransform == null ? q : parentTransform.TransformPoint(q);
 		}
 
-		internal Vector3 InverseTransformPoint(Vector3 w)
+		public Vector3 InverseTransformPoint(Vector3 w)
 		{
 			Vector3 q = parentTransform == null ? w : parentTransform.InverseTransformPoint(w);
 			return Vector3.Divide(Quaternion.Inverse(localRotation) * (q - localPosition), localScale);

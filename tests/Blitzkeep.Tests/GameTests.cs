@@ -123,6 +123,16 @@ public class RoomTests
 	}
 
 	[Fact]
+	public void ALevelLoadsARoomAskedForByItsPlace()
+	{
+		GamePlay.StartLevel1();
+		World.GetInstance().GetCurrentLevel().LoadRoom(0, 1);
+
+		Assert.Equal(1, World.GetInstance().GetCurrentRoom().GetY());
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void APortalSendsTheHeroToItsExitAndNotBackWithinItsDelay()
 	{
 		PlayerFighter hero = GamePlay.StartLevel1();

@@ -64,22 +64,29 @@ public class ModeTests
 		Assert.Empty(Engine.errors);
 	}
 
-	[Fact]
-	public void TheAbyssMakesHarderRoomsAsTheHeroGoesAndSavesTheScoreOnDeath()
+	// Starts the Abyss and goes north into the next room; gives the first room's strongest enemy value.
+	static float GoNorthInTheAbyss()
 	{
 		Play.From("Landing", () => Play.BeatLevels(4));
 		Host.Tap("TapToPlay");
 		Host.Tap("Abyss");
 		Host.Tap("Abyss");
 		Host.Wait(1.5f);
-		EndlessLevel abyss = (EndlessLevel)World.GetInstance().GetCurrentLevel();
-		float strongest = abyss.GetSpawnGroupForKey("enemies").GetHighestWeightedValue();
+		float strongest = World.GetInstance().GetCurrentLevel().GetSpawnGroupForKey("enemies").GetHighestWeightedValue();
 		GamePlay.ClearRoom();
 		Room first = World.GetInstance().GetCurrentRoom();
 		Vector3 exit = first.GetExitPosition(0, 1) - first.transform.position;
 		GamePlay.FlingTowards(exit.x, exit.y);
 		GamePlay.WaitUntil(() => World.GetInstance().GetCurrentRoom() != first, 3);
 		Host.Wait(1);
+		return strongest;
+	}
+
+	[Fact]
+	public void TheAbyssMakesHarderRoomsAsTheHeroGoesAndSavesTheScoreOnDeath()
+	{
+		float strongest = GoNorthInTheAbyss();
+		EndlessLevel abyss = (EndlessLevel)World.GetInstance().GetCurrentLevel();
 		Assert.NotNull(abyss.GetRoom(0, 1));
 		Assert.True(abyss.GetSpawnGroupForKey("enemies").GetHighestWeightedValue() > strongest);
 
@@ -94,6 +101,17 @@ public class ModeTests
 		Assert.True(score > 0);
 		Assert.Equal(score, SaveSystem.GetScoreAtLevel(Globals.LEVEL_INDEX_ENDLESS));
 		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void TheAbyssReloadedStartsOverAsEasyAsAtFirst()
+	{
+		float strongest = GoNorthInTheAbyss();
+		EndlessLevel abyss = (EndlessLevel)World.GetInstance().GetCurrentLevel();
+
+		abyss.ReloadLevel();
+
+		Assert.Equal(strongest, abyss.GetSpawnGroupForKey("enemies").GetHighestWeightedValue());
 	}
 
 	[Fact]

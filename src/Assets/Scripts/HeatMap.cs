@@ -57,7 +57,7 @@ public class HeatMap
 
 	public virtual Vector2 FindOpenSpace(Vector2 desiredPos)
 	{
-		return FindOpenSpace(desiredPos, minGridPos, minGridPos + new Vector2(width, height));
+		return FindOpenSpace(desiredPos, minGridPos, minGridPos + new Vector2(width, height) * gridSize);
 	}
 	public virtual Vector2 FindOpenSpace(Vector2 desiredPos, Vector2 minAllowedGridPos, Vector2 maxAllowedGridPos)
 	{
@@ -329,7 +329,7 @@ public class HeatMap
 			}
 		}
 
-		open.Insert(0, add);
+		open.Add(add);
 	}
 	
 	protected bool IsInBounds(Vector2 pos)

@@ -534,7 +534,7 @@ public class Level : MonoBehaviour, GameCamera.GameCameraListener
             Camera.main.transform.position = pos;
         }
 
-        UpdateDarknessOverlay(targetRoom);
+        UpdateDarknessOverlay(currentRoom);
     }
 
     protected void FinishedTransition()

@@ -481,7 +481,7 @@ public class Mover : MonoBehaviour {
 				if(isUsingStandardSize) {
 					wallCollisionRadius = (collider.bounds.size.x + collider.bounds.size.y) / 4;
 				}
-				wallCollisionCenter = collider.bounds.center;
+				wallCollisionCenter = transform.InverseTransformPoint(collider.bounds.center);
 			}
 		} else {
 			if(isUsingStandardSize) {

@@ -11,7 +11,7 @@ public class MoverPatternSine : MonoBehaviour, MoverPattern {
 		Shadow shadow = GetComponentInChildren(typeof(Shadow)) as Shadow;
 		Vector3 offset = Vector3.zero;
 		if(!(GetComponent(typeof(Mover)) as Mover).IsCollidingWithWall()) {
-			float t = time;
+			float t = time + timeOffset;
 			Vector3 normalRotated = new Vector3(normal.y, -normal.x, 0);
 			offset = normalRotated * Mathf.Sin(2 * Mathf.PI * t * period) * radius;
 		} else {

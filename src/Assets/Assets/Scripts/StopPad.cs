@@ -174,6 +174,7 @@ public class StopPad : LevelObject {
 		}
 		
 		if (canBeDestroyedByWalls == true && c.gameObject.layer == Globals.LAYER_WALLS) {
+			RemoveAllPlayers();
 			Destroy(gameObject);
 		}
 	}

@@ -49,7 +49,7 @@ public class MoverUpdaterBooster: MoverUpdater, ExplosionSprite.ExplosionListene
 	override public void SetMover( Mover m ){
 		base.SetMover( m );
 		normalSpeed = m.speed;
-		timeBoosted = Time.time - GetBoostTime();
+		timeBoosted = Time.time - GetBoostTime() - shakeTime;
 		timeDeflected = Time.time - wallHitFreezeTime;
 	}
 

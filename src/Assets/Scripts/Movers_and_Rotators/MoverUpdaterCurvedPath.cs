@@ -13,6 +13,6 @@ public class MoverUpdaterCurvedPath: MoverUpdater{
 		Vector3 perp = new Vector3(initialDirection.y, -initialDirection.x, 0.0f) * dir;
 		float time = Time.time % period;
 	
-		return initialDirection + perp * impulse * Globals.GetNormalizedEaseInOutTime( time, 1.0f );
+		return initialDirection + perp * impulse * Globals.GetNormalizedEaseInOutTime( time, period );
 	}
 }

@@ -828,8 +828,8 @@ public class Room : MonoBehaviour
 			
 			if (spawnOrientation == WallDirection.West || spawnOrientation == WallDirection.South)
 			{
-				minScale = (1 - min01) * valueRange;
-				maxScale = (1 - max01) * valueRange;
+				minScale = (1 - min01) * valueRange + valueScaleMin;
+				maxScale = (1 - max01) * valueRange + valueScaleMin;
 			}
 			
 			for (int j = 0; j < countPerRow; j++)

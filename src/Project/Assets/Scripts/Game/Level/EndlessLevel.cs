@@ -162,6 +162,8 @@ public class EndlessLevel : Level
 			UnityEngine.Object.Destroy((roomsMap[key] as Room).gameObject);
 		}
 		roomsMap.Clear();
+		visitedMap.Clear();
+		roomCreatedCount = 0;
 	}
 
 	protected override void SetupRoom(Room r, int x, int y, Vector2 valueRangeScale, bool isStartRoom)
