@@ -54,6 +54,7 @@ namespace UnityEngine
 			FlushDestroyed();
 			Physics2D.contacts.Clear();
 			sceneName = name;
+			Time.levelLoadTime = Time.time;
 			Build(scenes[name]);
 			int index = sceneOrder.IndexOf(name);
 			foreach (Component c in SceneBehaviours()) Send(c, "OnLevelWasLoaded", index);
@@ -104,6 +105,7 @@ namespace UnityEngine
 			errors.Clear();
 			Physics2D.contacts.Clear();
 			Time.time = 0;
+			Time.levelLoadTime = 0;
 			Time.deltaTime = 0;
 			Time.timeScale = 1;
 			Input.Reset();
@@ -337,6 +339,8 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; internal set; }
+		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+		internal static float levelLoadTime;
 		public static float deltaTime { get; internal set; }
 		public static float timeScale = 1;
 		public static float fixedDeltaTime = 0.02f;

@@ -40,6 +40,21 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AnAimerStartedWhileTheGameIsPausedKeepsRunning()
+	{
+		PlayerFighter hero = GamePlay.StartLevel1();
+		Host.Tap("Menu");
+		Host.Frames(1);
+		Vector3 at = Camera.main.WorldToScreenPoint(hero.transform.position);
+		Input.SetMouse(at.x, at.y);
+		Input.SetButton(0, true);
+		GameObject.Find("Aimer").GetComponent<Aimer>().SetActive(true);
+		Host.Frames(2);
+
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void ASwipeWhileMovingSteersAndATapAfterAWallBoosts()
 	{
 		PlayerFighter hero = GamePlay.StartLevel1();

@@ -12,6 +12,20 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheLevelSelectsBannerRisesIntoPlaceAfterTheLandingScreen()
+	{
+		Play.From("Landing");
+		Host.Wait(2);
+		Host.Tap("TapToPlay");
+		Transform banner = GameObject.Find("Banner").transform;
+		float restingY = -4.3f;
+		Assert.True(banner.localPosition.y < restingY - 0.2f);
+
+		Host.Wait(1.5f);
+		Assert.Equal(restingY, banner.localPosition.y, 2);
+	}
+
+	[Fact]
 	public void TheLevelSelectChoosesUnlockedLevelsAndStartsTheChosenOne()
 	{
 		Play.From("Landing", () => SaveSystem.SetTutorialWasFinished(true));

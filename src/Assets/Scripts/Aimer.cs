@@ -31,6 +31,7 @@ public class Aimer : MonoBehaviour
 	public void Awake () 
 	{
 		aimerLines = new ArrayList();
+		normals = new ArrayList();
 		isActive = false;
 	}
 
@@ -50,6 +51,7 @@ public class Aimer : MonoBehaviour
 			if(active)
 			{
 				hardSetTargetAimerPos = true;
+				isActive = active;
 				Update();
 			}
 		}

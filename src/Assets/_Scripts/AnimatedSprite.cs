@@ -34,7 +34,7 @@ public class AnimatedSprite : MonoBehaviour {
 					listener.SpriteAnimationFinished(this);
 				}
 			}
-			if (wrapMode.Equals("clamp") && ! hasFinished){
+			if (wrapMode.Equals("clamp")){
 				spriteIndex = previousSpriteIndex;
 			}
 			hasFinished = true;

@@ -231,7 +231,7 @@ public class Shop : MonoBehaviour {
 						infoText = infoText + " " + GetTapToBuyText();
 					}
 				} else {
-					this.infoText.SetText(GetPassiveText());
+					infoText = infoText + " " + GetPassiveText();
 				}
 				this.infoText.SetText(infoText);
 			}

@@ -90,6 +90,12 @@ public class Consumable : LevelObject {
 	protected virtual void DoLeaveCollision(Collider2D c)
 	{
 		Fighter f = c.GetComponent(typeof(Fighter)) as Fighter;
+		if (f == null) {
+			FighterPickupExtender fpe = c.GetComponent<FighterPickupExtender>();
+			if (fpe != null) {
+				f = fpe.GetFighter();
+			}
+		}
 		
 		// Might not be a fighter
 		if (IsAcceptibleFighter(f) == true && activatorList.Contains(f) == true) {

@@ -41,17 +41,19 @@ public class Spell : Consumable {
 			spellPower = activator.GetComponent<SpellPowerIncreaser>();
 		}
 		
-		int spawnCount = Random.Range(spawnCountMin, spawnCountMax);
+		int spawnCount = Random.Range(spawnCountMin, spawnCountMax + 1);
 		
 		if (spellPower != null) {
 			spawnCount = spellPower.GetNewSpawnCount(spawnCount);
 		}
 		
+		AudioClip[] sounds = activateSounds;
 		if (spawnCount <= 0) {
 			activateSounds = new AudioClip[0];
 		}
 		
 		base.ConsumedByFighter(activator);
+		activateSounds = sounds;
 		for (int i=0; i<spawnCount; i++) {
 			GameObject newSpawn = Instantiate(SelectNextSpawnedPrefab()) as GameObject;
 	

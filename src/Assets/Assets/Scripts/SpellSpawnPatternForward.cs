@@ -11,7 +11,7 @@ public class SpellSpawnPatternForward : SpellSpawnPattern
 		Vector3 pos = base.GetSpawnedPosition(activator, spawnedIndex, spawnedCount, spawnedObject);
 		if (usesZOffset) {
 			float deltaZ = spawnedObject.transform.position.z - activator.transform.position.z;
-			pos.z += deltaZ + zOffsetFromActivator;
+			pos.z += zOffsetFromActivator - deltaZ;
 		}
 		
 		return pos;

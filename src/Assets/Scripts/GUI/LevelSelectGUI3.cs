@@ -201,11 +201,11 @@ public class LevelSelectGUI3 : MonoBehaviour {
 
 	protected void TryRatingPopup() {
 		int maxLevel = this.GetMaximumUnlockedLevel ();
-		int currentTime = (int)(System.DateTime.Now.Ticks / 1000000000F);
+		int currentTime = (int)(System.DateTime.Now.Ticks / 1000000000F); // in 100-second units: a day is 864
 		int timeSinceLastViewingRatingPopup = currentTime - SaveSystem.GetLastTimeShownRated ();
 
 		// open rating popup if played enough, we never have rated and it's been long enough
-		if (maxLevel >= 2 && !SaveSystem.HasLeftRating () && timeSinceLastViewingRatingPopup >= 86400 &&
+		if (maxLevel >= 2 && !SaveSystem.HasLeftRating () && timeSinceLastViewingRatingPopup >= 864 &&
 		    !Application.isEditor) {
 			string message = "Please rate it in the Google Play store!";
 			if (Globals.IS_AMAZON_STORE_BUILD) {

@@ -33,7 +33,7 @@ public class BottomBanner : MonoBehaviour
 		{
 			transform.localPosition = Vector3.Lerp(transform.localPosition, 
 			                                       startPos, 
-			                                       Time.time * appearSpeed);
+			                                       Time.timeSinceLevelLoad * appearSpeed);
 		}
 	}
 }
