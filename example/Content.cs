@@ -59,7 +59,7 @@ public static class Content
 		beetle.GetComponent<Mover>().orientsForwards = true;
 		beetle.gameObject.AddComponent<MoverUpdaterRotateSine>();
 		MoverUpdaterDeflectEffect sparks = beetle.gameObject.AddComponent<MoverUpdaterDeflectEffect>();
-		sparks.deflectParticleSystem = beetle.gameObject.AddComponent<ParticleSystem>();
+		sparks.deflectParticleSystem = Host.Make("Sparks", beetle.transform, 0, 0).AddComponent<ParticleSystem>();
 		return beetle;
 	}
 

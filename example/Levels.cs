@@ -254,7 +254,7 @@ public static class Levels
 		BossRoom room = Room<BossRoom>(name);
 		room.timeLimit = 60;
 		room.stopPadCount = 8;
-		room.stopPadRadiusFraction = new Vector2(0.3f, 0.25f);
+		room.stopPadRadiusFraction = new Vector2(0.6f, 0.5f);
 		room.bossSpawnOffset = new Vector2(0, 0.5f);
 		room.victoryFanfare = Host.Sound("fanfare", 3);
 		return room;

@@ -69,7 +69,7 @@ public static class Players
 		deflect.parentToWorld = new bool[] { true };
 		deflect.rotateToCollisionNormal = new bool[] { true };
 		deflect.rotateToMoverNormal = new bool[] { false };
-		player.AddComponent<MoverSwipeController>().swipeParticleSystem = player.AddComponent<ParticleSystem>();
+		player.AddComponent<MoverSwipeController>().swipeParticleSystem = Host.Make("Trail", player.transform, 0, 0).AddComponent<ParticleSystem>();
 
 		PlayerFighter fighter = player.AddComponent<PlayerFighter>();
 		fighter.power = 2;

@@ -112,7 +112,7 @@ public static class Scenes
 		interactable.levelIndex = levelIndex;
 		interactable.extraIndex = extraIndex;
 		interactable.selectionEffectAnimator = Host.Make("Glow", stop.transform, 0, 0).AddComponent<Animator>();
-		interactable.interactableEffectParticles = stop.AddComponent<ParticleSystem>();
+		interactable.interactableEffectParticles = Host.Make("Sparkle", stop.transform, 0, 0).AddComponent<ParticleSystem>();
 		if (levelIndex >= 0)
 		{
 			interactable.scroll = Host.Make("Scroll", stop.transform, 0, -0.5f);

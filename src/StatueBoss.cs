@@ -166,7 +166,7 @@ public class StatueBoss : Boss
 		}
 		
 		Vector2 newComponents = ouroburosPct * (maxOrbitComponents - minOrbitComponents) + minOrbitComponents;
-		float newOrbitPeriod = (maxOrbitPeriod - ouroburosPct * (maxOrbitPeriod - minOrbitPeriod)) + minOrbitPeriod;
+		float newOrbitPeriod = maxOrbitPeriod - ouroburosPct * (maxOrbitPeriod - minOrbitPeriod);
 		
 		MoverPatternOrbit orbitPatternComponent = GetComponent(typeof(MoverPatternOrbit)) as MoverPatternOrbit;
 		orbitPatternComponent.componentMultiples = newComponents;

@@ -252,7 +252,7 @@ public class BossRoom : PrefabRoom
 				}
 				else
 				{
-					padPosition += new Vector2(stopPadRadiusFraction.x * Mathf.Cos(circ) * size.x, stopPadRadiusFraction.y * Mathf.Sin(circ) * size.y);
+					padPosition += new Vector2(stopPadRadiusFraction.x * Mathf.Cos(circ) * size.x / 2, stopPadRadiusFraction.y * Mathf.Sin(circ) * size.y / 2);
 				}
 
 				//

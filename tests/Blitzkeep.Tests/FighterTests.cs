@@ -20,6 +20,7 @@ public class FighterTests
 
 		Engine.Step();
 		Assert.True(weak.IsDying());
+		Assert.Equal(weak.GetComponent<SpriteRenderer>().bounds.size.x, GameObject.Find("explosion(Clone)").GetComponent<SpriteRenderer>().bounds.size.x, 3);
 		Assert.Empty(Engine.errors);
 		MiniScene.Run(0.3f);
 

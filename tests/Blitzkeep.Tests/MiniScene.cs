@@ -15,8 +15,8 @@ public static class MiniScene
 			new GameObject("Strings").AddComponent<Strings>().strings = new TextAsset("{ \"English\": {} }");
 			ObjectManager manager = new GameObject("ObjectManager").AddComponent<ObjectManager>();
 			ExplosionSprite explosion = Engine.Prefab("explosion").AddComponent<ExplosionSprite>();
-			explosion.gameObject.AddComponent<SpriteRenderer>();
 			explosion.sprites = new[] { new Sprite("a", 1, 1), new Sprite("b", 1, 1) };
+			explosion.gameObject.AddComponent<SpriteRenderer>().sprite = explosion.sprites[0];
 			explosion.delay = 0.1f;
 			explosion.wrapMode = "clamp";
 			manager.explosionPrefabs = new[] { explosion.gameObject };

@@ -260,6 +260,7 @@ public class FrogBoss : Boss
             }
         }
 
+        angle *= Mathf.Deg2Rad;
         float playerAngle = Mathf.Atan2(normalizedPlayerDirection.y, normalizedPlayerDirection.x);
         return mainPart.transform.position + new Vector3(
                                               Mathf.Cos(playerAngle + angle) * frogDist,

@@ -102,6 +102,9 @@ public class FighterCombatResponderTeleport : MonoBehaviour, FighterCombatRespon
 				break;
 			}
 		}
+		if(!foundPosition) {
+			randomPos = new Vector2(currentPos.x, currentPos.y);
+		}
 		
 		return randomPos;
 	}

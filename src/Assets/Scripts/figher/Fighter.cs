@@ -291,7 +291,7 @@ public class Fighter : PowerEntity, ExplosionSprite.ExplosionListener {
         Renderer explosionRenderer = (createdExplosion.GetComponentInChildren(typeof(Renderer)) as Renderer);
         if (goRenderer != null && explosionRenderer != null) {
             Vector3 adjustedScale = createdExplosion.transform.localScale;
-            adjustedScale *= (explosionRenderer.bounds.size.x + explosionRenderer.bounds.size.y) / (goRenderer.bounds.size.x + goRenderer.bounds.size.y);
+            adjustedScale *= (goRenderer.bounds.size.x + goRenderer.bounds.size.y) / (explosionRenderer.bounds.size.x + explosionRenderer.bounds.size.y);
             createdExplosion.transform.localScale = adjustedScale;
         }
         Mover mover = (this.GetComponent(typeof(Mover)) as Mover);

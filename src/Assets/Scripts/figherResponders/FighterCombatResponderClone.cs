@@ -17,7 +17,7 @@ public class FighterCombatResponderClone : FighterCombatResponderSpawner {
             if (Time.time >= this.nextSpawnTime) {
                 bool shouldSpawn = true;
                 Mover mover = (this.GetComponent(typeof(Mover)) as Mover);
-                if (mover != null) {
+                if (mover != null && this.requiresMovementToSpawn) {
                     if (!mover.movementEnabled || mover.speed <= 0) {
                         shouldSpawn = false;
                     }
