@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -125,29 +124,29 @@ public class EndlessLevel : Level
 
 	protected override void LinkRoom(Room r)
 	{
-		Room room = GetRoom(r.GetX(), r.GetY() + 1);
-		Room room2 = GetRoom(r.GetX(), r.GetY() - 1);
-		Room room3 = GetRoom(r.GetX() + 1, r.GetY());
-		Room room4 = GetRoom(r.GetX() - 1, r.GetY());
-		r.north = room;
-		r.south = room2;
-		r.east = room3;
-		r.west = room4;
-		if (room != null)
+		Room north = GetRoom(r.GetX(), r.GetY() + 1);
+		Room south = GetRoom(r.GetX(), r.GetY() - 1);
+		Room east = GetRoom(r.GetX() + 1, r.GetY());
+		Room west = GetRoom(r.GetX() - 1, r.GetY());
+		r.north = north;
+		r.south = south;
+		r.east = east;
+		r.west = west;
+		if (north != null)
 		{
-			room.south = r;
+			north.south = r;
 		}
-		if (room2 != null)
+		if (south != null)
 		{
-			room2.north = r;
+			south.north = r;
 		}
-		if (room3 != null)
+		if (east != null)
 		{
-			room3.west = r;
+			east.west = r;
 		}
-		if (room4 != null)
+		if (west != null)
 		{
-			room4.east = r;
+			west.east = r;
 		}
 	}
 
@@ -159,7 +158,7 @@ public class EndlessLevel : Level
 		}
 		foreach (string key in roomsMap.Keys)
 		{
-			UnityEngine.Object.Destroy((roomsMap[key] as Room).gameObject);
+			Destroy((roomsMap[key] as Room).gameObject);
 		}
 		roomsMap.Clear();
 		visitedMap.Clear();
@@ -172,33 +171,33 @@ public class EndlessLevel : Level
 		if (Game.GetInstance().PlayerIsAlive())
 		{
 			EndlessRoom endlessRoom = r as EndlessRoom;
-			int num = -1;
-			int num2 = -1;
+			int highestGearPower = -1;
+			int lowestGearPower = -1;
 			ArrayList fighterGearList = Game.GetInstance().GetPlayerFighter().GetFighterGearList();
 			for (int i = 0; i < fighterGearList.Count; i++)
 			{
 				FighterGear fighterGear = fighterGearList[i] as FighterGear;
-				if (num < 0 || fighterGear.GetPower() > num)
+				if (highestGearPower < 0 || fighterGear.GetPower() > highestGearPower)
 				{
-					num = fighterGear.GetPower();
+					highestGearPower = fighterGear.GetPower();
 				}
-				if (num2 < 0 || fighterGear.GetPower() < num2)
+				if (lowestGearPower < 0 || fighterGear.GetPower() < lowestGearPower)
 				{
-					num2 = fighterGear.GetPower();
+					lowestGearPower = fighterGear.GetPower();
 				}
 			}
-			int num3 = num2;
-			if (num2 == num && fighterGearList.Count >= requiredGearCountForUpgrade)
+			int gearPower = lowestGearPower;
+			if (lowestGearPower == highestGearPower && fighterGearList.Count >= requiredGearCountForUpgrade)
 			{
-				num3 = num + 1;
+				gearPower = highestGearPower + 1;
 			}
 			if (powerBasedOnRoomCount)
 			{
-				endlessRoom.SetPowerBonuses((int)GetPowerChangeForRoom(roomCreatedCount - 1), num3);
+				endlessRoom.SetPowerBonuses((int)GetPowerChangeForRoom(roomCreatedCount - 1), gearPower);
 			}
 			else
 			{
-				endlessRoom.SetPowerBonuses(Game.GetInstance().GetPlayerFighter().GetNormalizedWarriorPower(), num3);
+				endlessRoom.SetPowerBonuses(Game.GetInstance().GetPlayerFighter().GetNormalizedWarriorPower(), gearPower);
 			}
 		}
 	}
@@ -237,20 +236,20 @@ public class EndlessLevel : Level
 
 	protected void DestroyRoomsExceptConnecting(Room room)
 	{
-		ArrayList arrayList = new ArrayList();
+		ArrayList destroyedKeys = new ArrayList();
 		foreach (string key in roomsMap.Keys)
 		{
-			Room room2 = roomsMap[key] as Room;
-			int num = Mathf.Abs(room.GetX() - room2.GetX()) + Mathf.Abs(room.GetY() - room2.GetY());
-			if (num > 1)
+			Room other = roomsMap[key] as Room;
+			int distance = Mathf.Abs(room.GetX() - other.GetX()) + Mathf.Abs(room.GetY() - other.GetY());
+			if (distance > 1)
 			{
-				UnityEngine.Object.Destroy(room2.gameObject);
-				arrayList.Add(key);
+				Destroy(other.gameObject);
+				destroyedKeys.Add(key);
 			}
 		}
-		for (int i = 0; i < arrayList.Count; i++)
+		for (int i = 0; i < destroyedKeys.Count; i++)
 		{
-			roomsMap.Remove((string)arrayList[i]);
+			roomsMap.Remove((string)destroyedKeys[i]);
 		}
 	}
 
@@ -261,31 +260,31 @@ public class EndlessLevel : Level
 			LevelSpawnGroup levelSpawnGroup = spawnGroups[i];
 			if (levelSpawnGroup.GetGroupId().Equals("enemies"))
 			{
-				float num = GetPowerChangeForRoom(roomCreatedCount + 1) - GetPowerChangeForRoom(roomCreatedCount);
-				levelSpawnGroup.maxSortValue = levelSpawnGroup.minSortValue + num;
+				float powerChange = GetPowerChangeForRoom(roomCreatedCount + 1) - GetPowerChangeForRoom(roomCreatedCount);
+				levelSpawnGroup.maxSortValue = levelSpawnGroup.minSortValue + powerChange;
 			}
 			else if (levelSpawnGroup.GetGroupId().Equals("gear"))
 			{
-				int num2 = 1;
-				int num3 = 0;
+				int gearPower = 1;
+				int gearCount = 0;
 				if (Game.GetInstance().PlayerIsAlive())
 				{
 					ArrayList fighterGearList = Game.GetInstance().GetPlayerFighter().GetFighterGearList();
-					num3 = fighterGearList.Count;
-					int num4 = ((fighterGearList.Count <= 0) ? 1 : 99999);
+					gearCount = fighterGearList.Count;
+					int lowestGearPower = fighterGearList.Count <= 0 ? 1 : 99999;
 					for (int j = 0; j < fighterGearList.Count; j++)
 					{
 						FighterGear fighterGear = fighterGearList[j] as FighterGear;
-						num4 = Mathf.Min(num4, fighterGear.GetPower());
+						lowestGearPower = Mathf.Min(lowestGearPower, fighterGear.GetPower());
 					}
-					num2 = num4;
+					gearPower = lowestGearPower;
 				}
-				if (num3 >= 3)
+				if (gearCount >= 3)
 				{
-					num2 += gearPowerChangeEachRoom;
+					gearPower += gearPowerChangeEachRoom;
 				}
-				levelSpawnGroup.minSortValue = num2;
-				levelSpawnGroup.maxSortValue = num2;
+				levelSpawnGroup.minSortValue = gearPower;
+				levelSpawnGroup.maxSortValue = gearPower;
 			}
 		}
 		base.InitializeSpawnGroups(isWaypoint);
@@ -297,29 +296,29 @@ public class EndlessLevel : Level
 		{
 			theme = bonusTheme;
 			spawnGroups = spawnGroupsBonusTheme;
-			(Game.GetInstance().GetPlayer().GetComponent<Renderer>() as SpriteRenderer).sprite = bonusHeroSprites[UnityEngine.Random.Range(0, bonusHeroSprites.Length)];
+			(Game.GetInstance().GetPlayer().GetComponent<Renderer>() as SpriteRenderer).sprite = bonusHeroSprites[Random.Range(0, bonusHeroSprites.Length)];
 		}
 		else
 		{
-			int num = UnityEngine.Random.Range(0, possibleThemes.Length);
-			theme = possibleThemes[num];
-			if (num == 0)
+			int themeIndex = Random.Range(0, possibleThemes.Length);
+			theme = possibleThemes[themeIndex];
+			if (themeIndex == 0)
 			{
 				spawnGroups = spawnGroupsTheme0;
 			}
-			else if (num == 1)
+			else if (themeIndex == 1)
 			{
 				spawnGroups = spawnGroupsTheme1;
 			}
-			else if (num == 2)
+			else if (themeIndex == 2)
 			{
 				spawnGroups = spawnGroupsTheme2;
 			}
-			else if (num == 3)
+			else if (themeIndex == 3)
 			{
 				spawnGroups = spawnGroupsTheme3;
 			}
-			else if (num == 4)
+			else if (themeIndex == 4)
 			{
 				spawnGroups = spawnGroupsTheme4;
 			}
@@ -354,7 +353,7 @@ public class EndlessLevel : Level
 	{
 		if (powerBasedOnRoomCount)
 		{
-			return (float)enemyPowerChangeEachRoom * Mathf.Pow(roomNumber, powerChangeRamp);
+			return enemyPowerChangeEachRoom * Mathf.Pow(roomNumber, powerChangeRamp);
 		}
 		return enemyPowerChangeEachRoom;
 	}

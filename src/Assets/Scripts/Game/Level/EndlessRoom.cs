@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class EndlessRoom : Room
@@ -20,19 +19,19 @@ public class EndlessRoom : Room
 
 	public virtual void DestroyExistingWallsAndDoors(int ignoredX, int ignoredY)
 	{
-		GameObject gameObject = null;
-		Exit exit = null;
+		GameObject ignoredWall = null;
+		Exit ignoredExit = null;
 		if (ignoredX != 0 || ignoredY != 0)
 		{
-			gameObject = GetWall(ignoredX, ignoredY);
-			exit = GetExit(ignoredX, ignoredY);
+			ignoredWall = GetWall(ignoredX, ignoredY);
+			ignoredExit = GetExit(ignoredX, ignoredY);
 		}
 		for (int i = 0; i < wallContainer.childCount; i++)
 		{
 			Transform child = wallContainer.GetChild(i);
-			if (child.gameObject != gameObject && (exit == null || child.GetComponent(typeof(Exit)) != exit))
+			if (child.gameObject != ignoredWall && (ignoredExit == null || child.GetComponent(typeof(Exit)) != ignoredExit))
 			{
-				UnityEngine.Object.Destroy(child.gameObject);
+				Destroy(child.gameObject);
 			}
 		}
 	}

@@ -36,7 +36,7 @@ public class Exit : MonoBehaviour
 
 	public virtual void GoToDestination()
 	{
-		if (!isLocked && !(World.GetInstance().GetCurrentRoom() == null) && World.GetInstance().GetCurrentRoom().ContainsExit(this))
+		if (!isLocked && World.GetInstance().GetCurrentRoom() != null && World.GetInstance().GetCurrentRoom().ContainsExit(this))
 		{
 			isBeingUsed = true;
 			World.GetInstance().TransitionToRoom(destinationX, destinationY);
