@@ -60,7 +60,7 @@ public class ObjectManager : MonoBehaviour
 		return null;
 	}
 
-	public GameObject GetRandomExposionPrefab()
+	public GameObject GetRandomExplosionPrefab()
 	{
 		return explosionPrefabs[Random.Range(0, explosionPrefabs.Length)];
 	}

@@ -281,7 +281,7 @@ public class Fighter : PowerEntity, ExplosionSprite.ExplosionListener {
             return;
         }
         this.isDying = true;
-        GameObject toCreate = (this.explosionPrefab == null ? ObjectManager.GetInstance().GetRandomExposionPrefab() : this.explosionPrefab);
+        GameObject toCreate = (this.explosionPrefab == null ? ObjectManager.GetInstance().GetRandomExplosionPrefab() : this.explosionPrefab);
         GameObject createdExplosion = Object.Instantiate(toCreate) as GameObject;
         createdExplosion.transform.parent = this.transform.parent;
         createdExplosion.transform.localPosition = this.transform.localPosition + new Vector3(0, 0, -1);
