@@ -187,7 +187,7 @@ public class BossRoom : PrefabRoom
 		// Calculate the center position and area.
 		//
 		Vector3 size = (max - min);
-		Vector2 center = (Vector2)(new Vector3(size.x / 2 + min.x, size.y / 2 + min.y));
+		Vector2 center = new Vector2(size.x / 2 + min.x, size.y / 2 + min.y);
 
 		//
 		// Calculate the boss position.
@@ -224,7 +224,7 @@ public class BossRoom : PrefabRoom
 				//
 				// Calculate a new position around the central boss position.
 				//
-				float percent = (float)i / (float)stopPadCount;
+				float percent = (float)i / stopPadCount;
 				float circ = percent * (Mathf.PI * 2.0f);
 				Vector2 padPosition = new Vector2(center.x, center.y);
 				if (stopPadPlacementType == "square")

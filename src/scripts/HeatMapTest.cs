@@ -151,7 +151,7 @@ public class HeatMapTest : MonoBehaviour
 						//
 						// Find an open spot near the chosen point.
 						//
-						worldPos = (Vector3)heatMap.FindOpenSpace(worldPos);
+						worldPos = heatMap.FindOpenSpace(worldPos);
 					}
 
 					//

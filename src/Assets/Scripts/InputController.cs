@@ -72,7 +72,7 @@ public class InputController : MonoBehaviour {
 	public void MoveListenerToFront(Listener listener) {
 		AddListener(listener);
 
-		if (listeners.Count <= 1 || listeners[0] == (object)listener) {
+		if (listeners.Count <= 1 || listeners[0] == listener) {
 			return;
 		}
 

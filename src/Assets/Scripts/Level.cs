@@ -630,7 +630,7 @@ public class Level : MonoBehaviour, GameCamera.GameCameraListener
             }
         }
 
-        Room lastNormalRoom = GetRoom((int)bossRoom.GetX(), (int)bossRoom.GetY() - 1);
+        Room lastNormalRoom = GetRoom(bossRoom.GetX(), bossRoom.GetY() - 1);
         bossRoom.south = lastNormalRoom;
         lastNormalRoom.north = bossRoom;
     }

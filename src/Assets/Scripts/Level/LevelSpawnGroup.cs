@@ -214,7 +214,7 @@ public class LevelSpawnGroup : MonoBehaviour {
 		for (int i = 0; i < levelObjects.Length; ++i) {
 			float objectVal = levelObjects[i].GetSortValue();
 			if (forceFlatSortValueDistribution) {
-				objectVal = (float) i / (float) Mathf.Max (levelObjects.Length - 1, 1) * (maxVal - minVal) + minVal;
+				objectVal = (float) i / Mathf.Max (levelObjects.Length - 1, 1) * (maxVal - minVal) + minVal;
 			}
 			float weightedVal = GetWeightedValue(objectVal);
 			float newSortValue = maxSortValue;

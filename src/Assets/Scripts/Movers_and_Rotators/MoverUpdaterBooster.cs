@@ -63,7 +63,7 @@ public class MoverUpdaterBooster: MoverUpdater, ExplosionSprite.ExplosionListene
 			Boost();
 		}else if( usesAnywhereTapForBoosts ){
 			timeDeflected = Time.time;
-			MoverSwipeController sc = (MoverSwipeController)GetComponent<MoverSwipeController>();
+			MoverSwipeController sc = GetComponent<MoverSwipeController>();
 			if( sc != null && sc.IsTapped() ){
 				Boost();
 			}
@@ -104,7 +104,7 @@ public class MoverUpdaterBooster: MoverUpdater, ExplosionSprite.ExplosionListene
 		if( GetBoostTime() <= 0.0f )
 			return;
 		timeBoosted = Time.time;
-		shaker = (ShakeCam)Camera.main.GetComponent( typeof(ShakeCam) ) as ShakeCam;
+		shaker = Camera.main.GetComponent( typeof(ShakeCam) ) as ShakeCam;
 		shaker.Shake( 0.3f );
 
 		Globals.PlaySound( GetComponent<AudioSource>(), boostSounds );

@@ -9,7 +9,7 @@ public class MoverUpdaterFollow: MoverUpdater{
 
 	public virtual void Start(){
 		if( target == null ){
-			target = (Game.GetInstance() as Game).player;
+			target = Game.GetInstance().player;
 		}
 	}
 

@@ -8,7 +8,7 @@ public class MoverUpdaterTutorialBoost: MoverUpdater{
 			return;
 		}
 		
-		tcb = GetComponent<TutorialControllerBoost>() as TutorialControllerBoost;
+		tcb = GetComponent<TutorialControllerBoost>();
 		if( tcb != null )
 			tcb.PlayerHitWall();
 	}

@@ -649,19 +649,19 @@ public class Room : MonoBehaviour
 		{
 			GameObject corner = (GameObject)Instantiate(level.theme.northWestCornerPrefab);
 			corner.transform.parent = wallContainer;
-			corner.transform.localPosition = new Vector3(wallMin.x + wallWidth / 2, wallMax.y - wallWidth / 2, -.1f);;
+			corner.transform.localPosition = new Vector3(wallMin.x + wallWidth / 2, wallMax.y - wallWidth / 2, -.1f);
 		}
 		if (level.theme.southEastCornerPrefab != null)
 		{
 			GameObject corner = (GameObject)Instantiate(level.theme.southEastCornerPrefab);
 			corner.transform.parent = wallContainer;
-			corner.transform.localPosition = new Vector3(wallMax.x - wallWidth / 2, wallMin.y + wallWidth / 2, -.1f);;
+			corner.transform.localPosition = new Vector3(wallMax.x - wallWidth / 2, wallMin.y + wallWidth / 2, -.1f);
 		}
 		if (level.theme.southWestCornerPrefab != null)
 		{
 			GameObject corner = (GameObject)Instantiate(level.theme.southWestCornerPrefab);
 			corner.transform.parent = wallContainer;
-			corner.transform.localPosition = new Vector3(wallMin.x + wallWidth / 2, wallMin.y + wallWidth / 2, -.1f);;
+			corner.transform.localPosition = new Vector3(wallMin.x + wallWidth / 2, wallMin.y + wallWidth / 2, -.1f);
 		}
 	}
 	
@@ -751,8 +751,7 @@ public class Room : MonoBehaviour
 	
 	protected virtual void CreateObjects(Level level) 
 	{
-		Vector3 
-		wallSize = new Vector3(wallCreateBuffer.x, wallCreateBuffer.y, 0);
+		Vector3 wallSize = new Vector3(wallCreateBuffer.x, wallCreateBuffer.y, 0);
 		
 		Vector2 createMin = (Vector2)((World.GetInstance().GetPlayableMinPosition() + wallSize + new Vector3(0, createExtraYBuffer,0)) - transform.position);
 		Vector2 createMax = (Vector2)(World.GetInstance().GetPlayableMaxPosition() - wallSize - transform.position);
