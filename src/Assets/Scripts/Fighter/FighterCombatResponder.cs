@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// A component that takes part in its fighter's fights (FighterCombatResponder* beside this file).
+// A component that takes part in its fighter's fights (the FighterCombatResponder* classes).
 public interface FighterCombatResponder
 {
 	// false stops the fight before it starts
