@@ -61,16 +61,16 @@ public class OrcBoss : Boss
 	{
 		base.Start();
 
-		Component[] potenialStopPadsInRoom = World.GetInstance().GetCurrentRoom().GetComponentsInChildren(typeof(StopPad));
-		stopPads = new StopPad[potenialStopPadsInRoom.Length];
-		originalStopPadPositions = new Vector3[potenialStopPadsInRoom.Length];
+		Component[] potentialStopPadsInRoom = World.GetInstance().GetCurrentRoom().GetComponentsInChildren(typeof(StopPad));
+		stopPads = new StopPad[potentialStopPadsInRoom.Length];
+		originalStopPadPositions = new Vector3[potentialStopPadsInRoom.Length];
 		
 		//Make an object map of all the Stop Pads so that we can manipulate them
-		for (int i = 0; i < potenialStopPadsInRoom.Length; ++i)
+		for (int i = 0; i < potentialStopPadsInRoom.Length; ++i)
 		{
-			stopPads[i] = potenialStopPadsInRoom[i] as StopPad;
+			stopPads[i] = potentialStopPadsInRoom[i] as StopPad;
 			stopPads[i].canBeDestroyedByWalls = false;
-			originalStopPadPositions[i] = potenialStopPadsInRoom[i].transform.position;
+			originalStopPadPositions[i] = potentialStopPadsInRoom[i].transform.position;
 		}
 		
 		canShakeStopPads = true;
@@ -267,8 +267,8 @@ public class OrcBoss : Boss
 			if (!Game.GetInstance ().player.movementEnabled)
 			{
 				//Fling the player towards a randomly chosen arm
-				Vector3 leftFlingTargetPosition = (Random.Range (0, 10) <= 5 ? leftWeapon.transform.position : rightWeapon.transform.position);
-				Vector3 flingDirection = leftFlingTargetPosition - Game.GetInstance ().player.transform.position;
+				Vector3 flingTargetPosition = (Random.Range (0, 10) <= 5 ? leftWeapon.transform.position : rightWeapon.transform.position);
+				Vector3 flingDirection = flingTargetPosition - Game.GetInstance ().player.transform.position;
 				flingDirection.z = 0.0f;
 				
 				Game.GetInstance ().player.Fling (flingDirection.normalized);

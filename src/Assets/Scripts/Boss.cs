@@ -66,7 +66,7 @@ public class Boss : MonoBehaviour, FighterCombatResponder
         lifetime += Time.deltaTime;
         if(UpdateFighting())
         {
-          Fight();
+            Fight();
         }
         UpdateInvulnerability();
     }
@@ -108,8 +108,7 @@ public class Boss : MonoBehaviour, FighterCombatResponder
         Vector3 offsetToPlayer = (playerTransform.position - transform.position);
         float distanceToPlayer = offsetToPlayer.sqrMagnitude;
         if (maximumPlayerAttackRadius >= 0 &&
-            distanceToPlayer > maximumPlayerAttackRadius *maximumPlayerAttackRadius
-             )
+            distanceToPlayer > maximumPlayerAttackRadius * maximumPlayerAttackRadius)
         {
             return false;
         }
@@ -122,8 +121,7 @@ public class Boss : MonoBehaviour, FighterCombatResponder
         for (int i = 0; i < fighterParts.Length; i++)
         {
             if (fighterParts[i] != null &&
-                fighterParts[i].IsInvulnerable()
-                                                 )
+                fighterParts[i].IsInvulnerable())
             {
                 anyInvulnerableParts = true;
             }
@@ -156,8 +154,8 @@ public class Boss : MonoBehaviour, FighterCombatResponder
             return AttackQuadrant.Top;
         float radsToPlayer = Mathf.Atan2(playerTransform.position.y - transform.position.y, playerTransform.position.x - transform.position.x);
         radsToPlayer += Mathf.PI;
-        int quadrant = (int)((radsToPlayer -  0.7853982f / 2)   /   0.7853982f);
-        if (radsToPlayer >= Mathf.PI * 1.875f || radsToPlayer <= 0.7853982f / 2)
+        int quadrant = (int)((radsToPlayer - Mathf.PI / 8) / (Mathf.PI / 4));
+        if (radsToPlayer >= Mathf.PI * 1.875f || radsToPlayer <= Mathf.PI / 8)
             quadrant = 7;
         return (AttackQuadrant)quadrant;
     }
@@ -183,7 +181,7 @@ public class Boss : MonoBehaviour, FighterCombatResponder
     {
         for (int i = 0; i < spawnedObjects.Count; i++)
         {
-          GameObject spawned  = spawnedObjects[i] as GameObject;
+            GameObject spawned = spawnedObjects[i] as GameObject;
             if (spawned != null)
             {
                 Fighter fighterAlive = spawned.GetComponent(typeof(Fighter)) as Fighter;                

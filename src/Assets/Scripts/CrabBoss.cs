@@ -53,7 +53,7 @@ public class CrabBoss : Boss
                     mover.speed -= initialSpeed*(1.0f / legs.Length);
                     canEmitSpores=true;
                     animator.SetTrigger("gotHurt");
-                        break;
+                    break;
                 }
             }
 

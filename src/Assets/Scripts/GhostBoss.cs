@@ -26,9 +26,9 @@ public class GhostBoss : Boss
         spawnCountIndex = 0;
         ghostAngleOffset = 0;
         EmitGhosts(false);
-}
-public override void Update()
-      {
+    }
+    public override void Update()
+    {
         base.Update();
         UpdateGhostCount();
         UpdateGhostMovement();
@@ -83,16 +83,16 @@ public override void Update()
             {
                 float angle = ghostAngles[i] + ghostAngleOffset;
 
-                Vector3 identity = new Vector3(Mathf.Cos(angle) * radius.x, Mathf.Sin(angle) * radius.y, ghost.transform.localPosition.z);
+                Vector3 targetPosition = new Vector3(Mathf.Cos(angle) * radius.x, Mathf.Sin(angle) * radius.y, ghost.transform.localPosition.z);
                 if (mainPart.transform == transform)
                 {
-                    identity += transform.localPosition;
+                    targetPosition += transform.localPosition;
                 }
                 else
                 {
-                    identity += mainPart.transform.localPosition + transform.localPosition;
+                    targetPosition += mainPart.transform.localPosition + transform.localPosition;
                 }
-                ghost.transform.localPosition = Vector3.Lerp(ghost.transform.localPosition, identity, 
+                ghost.transform.localPosition = Vector3.Lerp(ghost.transform.localPosition, targetPosition, 
                                                    Time.deltaTime * ghostCatchupSpeed);
             }
         }
