@@ -172,7 +172,7 @@ public class Shop : MonoBehaviour {
 
 					int price = item.GetPrice();
 					item.Purchase();
-					string startEventId = (item.GetMaxPurchaseCount() > 1) ? "boughtUpgrade" : "boughtClass";
+					string purchaseEventId = (item.GetMaxPurchaseCount() > 1) ? "boughtUpgrade" : "boughtClass";
 					Dictionary<string, object> purchaseArgs = new Dictionary<string,object>{
 						{ "itemName", item.uniqueId },
 						{ "price", price },
@@ -180,7 +180,7 @@ public class Shop : MonoBehaviour {
 					if (item.GetMaxPurchaseCount() > 1){
 						purchaseArgs["newCount"] = item.GetPurchaseCount();
 					}
-					BKAnalytics.SendEvent(startEventId, purchaseArgs, true);
+					BKAnalytics.SendEvent(purchaseEventId, purchaseArgs, true);
 
 					SaveSystem.SetCoinCount(SaveSystem.GetCoinCount() - price);
 					UpdateCashText();

@@ -47,9 +47,9 @@ public class Fighter : PowerEntity, ExplosionSprite.ExplosionListener {
         base.Awake();
         this.gear = new Hashtable();
         this.combatResponders = new ArrayList();
-        Component[] gearComps = base.GetComponentsInChildren(typeof(FighterCombatResponder));
-        for (int i = 0; i < gearComps.Length; i++) {
-            this.combatResponders.Add(gearComps[i] as FighterCombatResponder);
+        Component[] responderComponents = this.GetComponentsInChildren(typeof(FighterCombatResponder));
+        for (int i = 0; i < responderComponents.Length; i++) {
+            this.combatResponders.Add(responderComponents[i] as FighterCombatResponder);
         }
         this.isDying = false;
         this.FindFlashingRenderers();
@@ -87,7 +87,7 @@ public class Fighter : PowerEntity, ExplosionSprite.ExplosionListener {
                     GameObject iconObject = GameObject.Instantiate(ObjectManager.GetInstance().fighterStrongerPrefab) as GameObject;
                     this.strongerIcon = iconObject.GetComponent(typeof(FighterStrongerIcon)) as FighterStrongerIcon;
                     this.strongerIcon.transform.parent = this.transform;
-                    Renderer fighterRenderer = base.GetComponentInChildren(typeof(Renderer)) as Renderer;
+                    Renderer fighterRenderer = this.GetComponentInChildren(typeof(Renderer)) as Renderer;
                     if (fighterRenderer != null) {
                         float dim = this.strongerIcon.GetComponent<Renderer>().bounds.extents.y * this.transform.localScale.y * this.strongerIcon.transform.localScale.y;
                         this.strongerIcon.transform.position = fighterRenderer.bounds.center + new Vector3(0, fighterRenderer.bounds.extents.y + dim, 0) + this.strongerIcon.fighterOffset;
@@ -265,7 +265,7 @@ public class Fighter : PowerEntity, ExplosionSprite.ExplosionListener {
         const float expRate = 1.5f;
         const float basePoints = 3;
         const float expMult = 6;
-        return (int)basePoints + (int)Mathf.Floor((float)expMult * Mathf.Pow(forLevel, expRate));
+        return (int)basePoints + (int)Mathf.Floor(expMult * Mathf.Pow(forLevel, expRate));
     }
     
     public virtual bool IsInvulnerable() {
@@ -350,7 +350,7 @@ public class Fighter : PowerEntity, ExplosionSprite.ExplosionListener {
     }
     
     public virtual float GetExperiencePercentToNextLevel() {
-        return (float)this.experience / (float)this.CalculateExperienceNeeded();
+        return (float)this.experience / this.CalculateExperienceNeeded();
     }
     
     public virtual int GetLevel() {

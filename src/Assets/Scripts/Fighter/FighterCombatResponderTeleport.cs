@@ -56,7 +56,7 @@ public class FighterCombatResponderTeleport : MonoBehaviour, FighterCombatRespon
 		}
 		if(spawnedPrefabDestination != null) {
 			GameObject newObj = (GameObject)Instantiate(spawnedPrefabDestination);
-			newObj.transform.position = (Vector3)safePosition;
+			newObj.transform.position = safePosition;
 			
 			Vector3 newScale = newObj.transform.localScale;
 			newScale.x *= (Random.Range(0,10) < 5 ? -1 : 1);

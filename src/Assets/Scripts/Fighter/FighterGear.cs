@@ -28,7 +28,7 @@ public class FighterGear : PowerEntity {
 			GameObject newSprite = Instantiate(ObjectManager.GetInstance().upgradeGearPrefab) as GameObject;
 			newSprite.transform.parent = transform;
 			newSprite.transform.localScale = new Vector3(1,1,1);
-			newSprite.transform.localPosition = new Vector3(0.25f, 0.25f, 0-0.1f);
+			newSprite.transform.localPosition = new Vector3(0.25f, 0.25f, -0.1f);
 			
 			upgradeSprite = newSprite.GetComponent(typeof(FighterGearUpgradeSprite)) as FighterGearUpgradeSprite;
 		}
@@ -48,7 +48,7 @@ public class FighterGear : PowerEntity {
 		pickedUp = false;
 		SetAngle(Random.Range(0,4) * 90);
 		wasPlayerDropped = true;
-		(GetComponent<Renderer>() as SpriteRenderer).sprite = (iconSprite);
+		(GetComponent<Renderer>() as SpriteRenderer).sprite = iconSprite;
 	}
 	
 	public virtual void GiveToFighter(Fighter fighter)
@@ -60,7 +60,7 @@ public class FighterGear : PowerEntity {
 		
 		pickedUp = true;
 		SetAngle(0);
-		(GetComponent<Renderer>() as SpriteRenderer).sprite = (equippedSprite);
+		(GetComponent<Renderer>() as SpriteRenderer).sprite = equippedSprite;
 		
 		Color sc = (GetComponent<Renderer>() as SpriteRenderer).color;
 		sc.a = 1;

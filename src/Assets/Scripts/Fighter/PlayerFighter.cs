@@ -292,7 +292,7 @@ public class PlayerFighter : Fighter {
 		
 		if(World.GetInstance().GetCurrentLevel() is EndlessLevel) {
 			SaveSystem.SavePlayerStateForLevel(Globals.LEVEL_INDEX_ENDLESS, this);
-			ScoresHandler.GetInstance().SendHighScore(5, SaveSystem.GetScoreAtLevel(Globals.LEVEL_INDEX_ENDLESS));
+			ScoresHandler.GetInstance().SendHighScore(ScoresHandler.ENDLESS_HIGH_SCORE_INDEX, SaveSystem.GetScoreAtLevel(Globals.LEVEL_INDEX_ENDLESS));
 		}
 	}
 	

@@ -55,8 +55,8 @@ public class FighterCombatResponderClone : FighterCombatResponderSpawner {
         if (this.randomizeMoverDirection) {
             Mover mover = (clone.GetComponent(typeof(Mover)) as Mover);
             if (mover != null) {
-                float randDirection = Random.Range(0, Mathf.PI * 2);
-                Vector3 randomDirection = new Vector3(Mathf.Cos(randDirection), Mathf.Sin(randDirection), 0);
+                float randomAngle = Random.Range(0, Mathf.PI * 2);
+                Vector3 randomDirection = new Vector3(Mathf.Cos(randomAngle), Mathf.Sin(randomAngle), 0);
                 mover.SetMovementDirection(randomDirection);
             }
         }

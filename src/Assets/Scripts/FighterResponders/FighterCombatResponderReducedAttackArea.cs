@@ -37,20 +37,20 @@ public class FighterCombatResponderReducedAttackArea : MonoBehaviour, FighterCom
 
     protected Vector3 GetObjectCenter(GameObject f) {
         Vector3 center = f.transform.position;
-        Collider2D colides = f.GetComponent<Collider2D>();
-        if (colides != null) {
-            center += (Vector3)(colides.offset);
+        Collider2D collider = f.GetComponent<Collider2D>();
+        if (collider != null) {
+            center += (Vector3)collider.offset;
         }
         center.z = 0;
         return center;
     }
 
     protected float GetObjectRadius(GameObject f) {
-        CircleCollider2D circleCollider = (f.GetComponent<CircleCollider2D>() as CircleCollider2D);
+        CircleCollider2D circleCollider = f.GetComponent<CircleCollider2D>();
         if (circleCollider != null) {
             return circleCollider.radius;
         } else {
-            Collider2D collider = (f.GetComponent<Collider2D>() as Collider2D);
+            Collider2D collider = f.GetComponent<Collider2D>();
             if (collider != null) {
                 return (collider.bounds.extents.x + collider.bounds.extents.y) / 2;
             }
