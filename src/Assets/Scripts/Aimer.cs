@@ -191,10 +191,10 @@ public class Aimer : MonoBehaviour
 		Vector3 previousPos = startPos;
 		float timeDelta = Time.fixedDeltaTime * simulationSpeedMultiple;
 
-		Vector3 ti = startPos;
-		Vector3 tv = normal * Game.GetInstance().player.speed;
-		float tt = Time.time;
-		float td = distance;
+		Vector3 simulatedPosition = startPos;
+		Vector3 simulatedVelocity = normal * Game.GetInstance().player.speed;
+		float simulatedTime = Time.time;
+		float remainingDistance = distance;
 
 		Collider2D[] potentials = new Collider2D[100];
 
@@ -212,22 +212,22 @@ public class Aimer : MonoBehaviour
 
 		int loopsSafetyCheck = 1000;
 		int loopCount = 0;
-		while(td > 0)
+		while(remainingDistance > 0)
 		{
-			Mover.MoverUpdateData calculatedMovement = Game.GetInstance().player.CalculateMovement(ti, tv, tt, timeDelta, true);
-			tt += timeDelta;
-			ti = calculatedMovement.targetPosition;
-			tv = calculatedMovement.targetVelocity;
+			Mover.MoverUpdateData calculatedMovement = Game.GetInstance().player.CalculateMovement(simulatedPosition, simulatedVelocity, simulatedTime, timeDelta, true);
+			simulatedTime += timeDelta;
+			simulatedPosition = calculatedMovement.targetPosition;
+			simulatedVelocity = calculatedMovement.targetVelocity;
 
 			if(calculatedMovement.collisionData.collider != null)
 			{
-				tv = Game.GetInstance ().player.GetDeflectedVelocity(tv, calculatedMovement.collisionData.collisionNormal);
+				simulatedVelocity = Game.GetInstance ().player.GetDeflectedVelocity(simulatedVelocity, calculatedMovement.collisionData.collisionNormal);
 			}
 
-			Vector3 subDeltaPos = ti - previousPos;
+			Vector3 subDeltaPos = simulatedPosition - previousPos;
 			subDeltaPos.z = 0;
 			float sdMagnitude = subDeltaPos.magnitude;
-			td -= sdMagnitude;
+			remainingDistance -= sdMagnitude;
 			
 			if (sdMagnitude <= 0)
 			{
@@ -236,11 +236,11 @@ public class Aimer : MonoBehaviour
 			
 			//check for stop pads at the point we ARE AT SOON!
 			bool stopPadIsHere = false;
-			int events = Physics2D.OverlapCircleNonAlloc((Vector2)ti + playerCollider.offset, playerCircleRadius, potentials, Globals.LAYER_MASK_DOORS | Globals.LAYER_MASK_STOP_PADS);
+			int events = Physics2D.OverlapCircleNonAlloc((Vector2)simulatedPosition + playerCollider.offset, playerCircleRadius, potentials, Globals.LAYER_MASK_DOORS | Globals.LAYER_MASK_STOP_PADS);
 			events = Mathf.Min(events, potentials.Length);
 			for(int i = 0; i < events; i++)
 			{
-				Collider2D pot = potentials[i] as Collider2D;
+				Collider2D pot = potentials[i];
 				
 				StopPad sp = pot.GetComponent<StopPad>();
 				Exit ex = pot.GetComponent<Exit>();
@@ -285,7 +285,7 @@ public class Aimer : MonoBehaviour
 				}
 				else
 				{
-					normalStartPositions.Add(ti);
+					normalStartPositions.Add(simulatedPosition);
 				}
 				normals.Add(subDirection);
 			}
@@ -296,13 +296,13 @@ public class Aimer : MonoBehaviour
 				break;
 			}
 
-			previousPos = ti;
+			previousPos = simulatedPosition;
 		}
 
 		//fixes a really specific bug i have right now
 		if(normalEndPositions.Count < normalStartPositions.Count)
 		{
-			normalEndPositions.Add(ti);
+			normalEndPositions.Add(simulatedPosition);
 		}
 
 		UpdateDots();

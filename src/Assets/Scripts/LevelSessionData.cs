@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class LevelSessionData {
 
-  	public float startTime { get; protected set; }
-        public int startCount { get; protected set; }
-        public int boostCount { get; protected set; }
-        public int swipeCount { get; protected set; }
+	public float startTime { get; protected set; }
+	public int startCount { get; protected set; }
+	public int boostCount { get; protected set; }
+	public int swipeCount { get; protected set; }
 
-        public LevelSessionData()
+	public LevelSessionData()
 	{
 		startTime = Time.time;
 		startCount = 0;
 		boostCount = 0;
-                swipeCount = 0;
+		swipeCount = 0;
 	}
 
 	public float time 
@@ -23,7 +23,7 @@ public class LevelSessionData {
 		}
 	}
 
- 	public void AddStart()
+	public void AddStart()
 	{
 		++startCount;
 	}
@@ -33,7 +33,7 @@ public class LevelSessionData {
 		++boostCount;
 	}
 
-  	public void AddSwipe()
+	public void AddSwipe()
 	{
 		++swipeCount;
 	}

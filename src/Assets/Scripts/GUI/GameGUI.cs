@@ -614,12 +614,9 @@ public class GameGUI : MonoBehaviour
 
 			adButton.SetActive(false);
 
-			BKAnalytics.SendEvent("viewedAd", new Dictionary<string, object>() 
-			                              {
-												{
-													"adOrigin", "death"
-												}
-				                              }, true);
+			BKAnalytics.SendEvent("viewedAd", new Dictionary<string, object>(){
+				{ "adOrigin", "death" }
+			}, true);
 		}
 	}
 

@@ -180,7 +180,7 @@ public class LevelSelectGUI3 : MonoBehaviour {
 		this.playerPathMover.SetTargetNode (pathNode);
 
 		if (this.IsFirstTimeOnLevel (maxLevel)) {
-			this.playerPathMover.SetCurrentNode (this.GetPathNodeFromLevelIndex (Mathf.Max (maxLevel - 1, -2)));
+			this.playerPathMover.SetCurrentNode (this.GetPathNodeFromLevelIndex (Mathf.Max (maxLevel - 1, Globals.LEVEL_INDEX_SHOP)));
 		} else {
 			this.playerPathMover.SetCurrentNode (pathNode);
 		}
