@@ -617,9 +617,9 @@ public class SaveSystem
 		PlayerPrefs.SetInt(GetRatedKey(), leftRating ? 1 : 0);
 	}
 
-	public static void SetLastTimeShownRated(int timeInSeconds)
+	public static void SetLastTimeShownRated(int time)
 	{
-		PlayerPrefs.SetInt(GetLastTimeShownRatedKey(), timeInSeconds);
+		PlayerPrefs.SetInt(GetLastTimeShownRatedKey(), time);
 	}
 
 	public static void SetAimsBehind(bool aimBehind)
@@ -833,11 +833,11 @@ public class SaveSystem
 
 		public FighterGear CreateFighterGear()
 		{
-			GameObject playerObj = GameObject.Instantiate(prefab) as GameObject;
-			FighterGear gear = playerObj.GetComponent(typeof(FighterGear)) as FighterGear;
+			GameObject gearObj = GameObject.Instantiate(prefab) as GameObject;
+			FighterGear gear = gearObj.GetComponent(typeof(FighterGear)) as FighterGear;
 			gear.power = power;
 
-			CreatedObject createdObject = playerObj.AddComponent(typeof(CreatedObject)) as CreatedObject;
+			CreatedObject createdObject = gearObj.AddComponent(typeof(CreatedObject)) as CreatedObject;
 			createdObject.originPrefab = prefab;
 
 			return gear;

@@ -68,10 +68,10 @@ public class ScoresHandler : MonoBehaviour {
 			keyMap["com.galdabex.blitzkeep.level4perfect"] = "YOUR_PLAY_GAMES_ID_LEVEL4PERFECT";
 			keyMap["com.galdabex.blitzkeep.level5perfect"] = "YOUR_PLAY_GAMES_ID_LEVEL5PERFECT";
 
-			GameCircleManager gameCierclePrefab = GetComponent(typeof(GameCircleManager)) as GameCircleManager;
+			GameCircleManager gameCircleManager = GetComponent(typeof(GameCircleManager)) as GameCircleManager;
 			
-			if (gameCierclePrefab != null) {
-				Destroy(gameCierclePrefab);
+			if (gameCircleManager != null) {
+				Destroy(gameCircleManager);
 			}
 
 		}
@@ -84,7 +84,7 @@ public class ScoresHandler : MonoBehaviour {
 		int levelIndex = levelNumber;
 
 		// For the endless shop screen, increment by 1
-		if (levelNumber > 5) {
+		if (levelNumber > ENDLESS_HIGH_SCORE_INDEX) {
 			levelIndex += 1;
 		}
 
@@ -179,19 +179,19 @@ public class ScoresHandler : MonoBehaviour {
 			levels = World.GetInstance().levelPrefabs.Length;
 		}
 
-		int endlessDeathCount = 0;
+		int totalDeathCount = 0;
 
 		for (int i = 0; i < levels; ++i) {
 
 			if (SaveSystem.DataExistsAtLevel(i)) {
 				
-				endlessDeathCount += SaveSystem.GetDeathCountAtLevel(i);
+				totalDeathCount += SaveSystem.GetDeathCountAtLevel(i);
 
 			}
 
 		}
 
-		ReportScore(Leaderboard.DeathCount, endlessDeathCount);
+		ReportScore(Leaderboard.DeathCount, totalDeathCount);
 
 	}
 
