@@ -183,7 +183,7 @@ public class GhostBoss : Boss
         ghostAngles = new float[spawnedObjects.Count];
         for (int i = 0; i < spawnedObjects.Count; i++)
         {
-            ghostAngles[i] = (float)i / (float)spawnedObjects.Count * 2.0f * Mathf.PI;
+            ghostAngles[i] = (float)i / spawnedObjects.Count * 2.0f * Mathf.PI;
         }
         spawnCountIndex++;
     }

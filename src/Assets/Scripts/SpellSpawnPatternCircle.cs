@@ -11,7 +11,7 @@ public class SpellSpawnPatternCircle : SpellSpawnPattern
 	
 	public override void WillSpawnNewObject(Fighter activator, int spawnedIndex, int spawnedCount)
 	{
-		spawnAngle = (float)spawnedIndex/(float)spawnedCount*2*Mathf.PI;
+		spawnAngle = (float)spawnedIndex/spawnedCount*2*Mathf.PI;
 		spawnNormal = new Vector3(Mathf.Cos(spawnAngle),
 		                          Mathf.Sin(spawnAngle),
 		                          0);

@@ -17,7 +17,7 @@ public class SpellSpawnPatternForwardArc : SpellSpawnPatternCircle
 			float arcStart = Mathf.Atan2(activatorMover.GetMovementDirection().y,
 			                             activatorMover.GetMovementDirection().x);
 			
-			spawnAngle = arcStart + (float)spawnedIndex/(float)spawnedCount*(arc*Mathf.Deg2Rad);
+			spawnAngle = arcStart + (float)spawnedIndex/spawnedCount*(arc*Mathf.Deg2Rad);
 			spawnNormal = new Vector3(Mathf.Cos(spawnAngle),
 			                          Mathf.Sin(spawnAngle),
 			                          0);
